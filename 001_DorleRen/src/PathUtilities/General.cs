@@ -35,7 +35,6 @@ namespace PathUtilities
 		private ConfigLoader()
 		{
 			EnsureInitialized();
-			TWe22pST9V7y6lbQHv(this);
 		}
 
 		static ConfigLoader()
@@ -229,7 +228,6 @@ namespace DorleRen
 		internal UniversalList()
 		{
 			Bootstrap.StartupHook.Touch();
-			VRH9CkdnVuBtm3IwZa(this);
 			_list = new ArrayList();
 		}
 

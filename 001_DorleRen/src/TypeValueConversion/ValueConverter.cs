@@ -1,5 +1,4 @@
 using System;
-using Diagnostics2;
 
 namespace TypeValueConversion
 {
@@ -38,7 +37,6 @@ namespace TypeValueConversion
         public ValueConverter()
         {
             InitializeBase();
-            DkDHFyCwHOl16wR6OZj(this);
         }
 
         internal static bool IsDifferentType(Type first, Type second)
@@ -63,7 +61,7 @@ namespace TypeValueConversion
 
         internal static void InitializeBase()
         {
-            RuntimeBootstrap.hTft9lIzOe4H1();
+            Bootstrap.StartupHook.Touch();
         }
     }
 }

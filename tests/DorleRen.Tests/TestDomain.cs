@@ -1,0 +1,51 @@
+using System;
+using System.IO;
+using System.Linq;
+
+namespace DorleRen.Tests
+{
+	/// <summary>
+	/// Runs a test body in a new AppDomain whose configuration holds the given appSettings, so
+	/// ConfigLoader reads them afresh (it reads its settings once per domain).
+	/// </summary>
+	internal static class TestDomain
+	{
+		private sealed class Runner : MarshalByRefObject
+		{
+			public string Run(Func<string> body)
+			{
+				return body();
+			}
+		}
+
+		/// <summary>settings: key, value, key, value, ...</summary>
+		public static string Run(Func<string> body, params string[] settings)
+		{
+			string config = Path.Combine(Path.GetTempPath(), "dorleren-" + Guid.NewGuid().ToString("N") + ".config");
+			File.WriteAllText(config, "<configuration><appSettings>"
+				+ string.Concat(Enumerable.Range(0, settings.Length / 2).Select(i =>
+					"<add key=\"" + settings[2 * i] + "\" value=\"" + System.Security.SecurityElement.Escape(settings[2 * i + 1]) + "\"/>"))
+				+ "</appSettings></configuration>");
+			AppDomain domain = AppDomain.CreateDomain("test-" + Guid.NewGuid().ToString("N"), null,
+				new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
+			try
+			{
+				var runner = (Runner)domain.CreateInstanceAndUnwrap(typeof(Runner).Assembly.FullName, typeof(Runner).FullName);
+				return runner.Run(body);
+			}
+			finally
+			{
+				AppDomain.Unload(domain);
+				File.Delete(config);
+			}
+		}
+
+		/// <summary>A new empty file in the temp folder.</summary>
+		public static string NewFile(string extension)
+		{
+			string path = Path.Combine(Path.GetTempPath(), "dorleren-" + Guid.NewGuid().ToString("N") + extension);
+			File.WriteAllText(path, "");
+			return path;
+		}
+	}
+}
