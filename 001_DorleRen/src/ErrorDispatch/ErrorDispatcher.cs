@@ -32,7 +32,6 @@ namespace ErrorDispatch
 		{
 			// Runs before Initialize so startup work is done before this instance is set up.
 			Bootstrap.StartupHook.Touch();
-			Initialize(this);
 		}
 
 		#endregion

@@ -121,7 +121,6 @@ namespace ErrorLogging
 		public ExceptionLogger()
 		{
 			Bootstrap.StartupHook.Touch();
-			Initialize(this);
 		}
 
 		#endregion

@@ -22,7 +22,7 @@ namespace ErrorPages
             // exception.
             try
             {
-				string RedirectUrl = ConfigLoader.ResolveFilePath("Exceptions/ErrorHandler.aspx");
+				string RedirectUrl = ConfigLoader.ResolveFilePath(Resources.ResourceStrings.qx67IuhTRW(20));
 
                 // An application path of length one is the root "/", so no extra slash is added,
                 // e.g. "/" + "x.aspx" instead of "//x.aspx".
