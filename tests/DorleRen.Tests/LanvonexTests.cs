@@ -1,0 +1,38 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.ServiceModel;
+using LANVONEX.Interface;
+using LANVONEX.Service;
+using Xunit;
+
+namespace DorleRen.Tests
+{
+	public class LanvonexTests
+	{
+		[Fact]
+		public void AccessRightOverWcfSplitsBetween27And28()
+		{
+			var free = new TcpListener(IPAddress.Loopback, 0);
+			free.Start();
+			var address = new Uri("http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/");
+			free.Stop();
+			var host = new ServiceHost(typeof(MyBaseService), address);
+			host.AddServiceEndpoint(typeof(IBase), new BasicHttpBinding(), "");
+			host.Open();
+			var factory = new ChannelFactory<IBase>(new BasicHttpBinding(), new EndpointAddress(address));
+			try
+			{
+				IBase channel = factory.CreateChannel();
+				Person p27 = channel.AccessRight(27), p28 = channel.AccessRight(28);
+				Assert.Equal("学生/员工|27|0", p27.name + "|" + p27.age + "|" + p27.right);
+				Assert.Equal("管理员|28|1", p28.name + "|" + p28.age + "|" + p28.right);
+			}
+			finally
+			{
+				factory.Abort();
+				host.Close();
+			}
+		}
+	}
+}
