@@ -1,6 +1,4 @@
-using DorleRen.Framework.Configuration;
 using DorleRen.Framework.ErrorManage;
-using DorleRen.Framework.Logger;
 using PathUtilities;
 using ServiceModel2;
 using System;
@@ -49,7 +47,7 @@ namespace ServiceConfig
                 // With no resolver, external entities and DTDs referenced by the config file are
                 // not fetched.
                 xmlDoc.XmlResolver = null;
-                xmlDoc.LoadXml(ConfigLoader.ReadCachedFile(ConfigLoader.ResolveFilePath(EnvironmentManage.Settings.ConfigFile)));
+                xmlDoc.LoadXml(ConfigLoader.ReadCachedFile(ConfigLoader.ResolveFilePath(Resources.ResourceStrings.qx67IuhTRW(106))));
 
                 // The group id is placed in the XPath unescaped; an unknown group makes
                 // SelectSingleNode return null, and the NullReferenceException is wrapped below.

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using ServiceConfig;
+using ServiceModel2;
 
 namespace ServiceRouting
 {

@@ -2,6 +2,8 @@ using System.CodeDom.Compiler;
 using System.Diagnostics;
 using System.ServiceModel;
 using System.Threading.Tasks;
+using IRecordResultService = AssistLogService.IAssistLog;
+using RecordResponse = AssistLogService.RecordResult;
 namespace Telemetry.ResultServices {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     [System.Diagnostics.DebuggerStepThroughAttribute()]

@@ -31,7 +31,7 @@ namespace DorleRen.Framework.CoreUtility
 				}
 				catch (Exception Error)
 				{
-					new Error().PrintError(TargetFile.ToString () , Error);
+					new Error().PrintError(Convert.ToInt32(ErrorCodes.fBgosbac1POin011gcB.ImageCropFailed).ToString() , Error);
 				}
 			});
 		}
@@ -87,7 +87,7 @@ namespace DorleRen.Framework.CoreUtility
 		}
 		public async Task PictureImageWatermarkAsync(string SourceFile , string WatermarkFile , string TargetFile)
 		{
-			await Task.Run(() =>
+			await Task.Run(async () =>
 			{
 				System.Drawing.Image newImage = null, WatermarkImage = null;
 				int width = 0 , height = 0;
@@ -112,15 +112,13 @@ namespace DorleRen.Framework.CoreUtility
 						WatermarkImage.Dispose();
 				}
 				// Runs after both images are disposed, so the overload reopens both files itself.
-				PictureImageWatermarkAsync(SourceFile , WatermarkFile , width , height , TargetFile);
+				await PictureImageWatermarkAsync(SourceFile , WatermarkFile , width , height , TargetFile);
 			});
 		}
 		/// <summary>
-		/// Returns void, so callers cannot await it; the catch only sees exceptions that reach the
-		/// await, and the three-path overload starts this without waiting for the file to be
-		/// written.
+		/// The returned task ends when the file is written; failures are logged, not thrown.
 		/// </summary>
-		public async void PictureImageWatermarkAsync(string SourceFile , string WatermarkFile , int PositionX , int PositionY , string TargetFile)
+		public async Task PictureImageWatermarkAsync(string SourceFile , string WatermarkFile , int PositionX , int PositionY , string TargetFile)
 		{
 			try
 			{

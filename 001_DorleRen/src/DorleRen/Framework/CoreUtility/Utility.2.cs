@@ -1,4 +1,3 @@
-using DorleRen.Structure.InterlayerCommunication;
 using DorleRen.Structure.Model;
 using System;
 using System.Collections.Generic;
@@ -31,9 +30,8 @@ namespace DorleRen.Framework.CoreUtility
         /// <param name="TargetFile">Target image (real absolute path).</param>
         public async Task AddWaterMark(string SourceFile, string WaterText, Font WaterTextFont, Brush WaterTextBrush, int x, int y, string TargetFile)
         {
-            // The watermark work is synchronous, so Task.Run moves it to the thread pool. Any
-            // exception it throws surfaces when the returned task is awaited.
-            await Task.Run(() => DorleRen.Framework.CoreBasic.DSharp.BasicConfigClass().CreateWaterMark(SourceFile, WaterText, WaterTextFont, WaterTextBrush, x, y, TargetFile));
+            // The text watermark overload does the drawing; its failures are logged there.
+            await PictureTextWatermarkAsync(SourceFile, WaterText, WaterTextFont, WaterTextBrush, x, y, TargetFile);
         }
         #endregion
 

@@ -13,7 +13,6 @@ namespace DorleRen.Framework.CoreUtility
     using System.Data.OleDb;
     using System.Data.SqlClient;
     using System.Runtime.Serialization.Formatters.Binary;
-    using MySql.Data.MySqlClient;
     using Newtonsoft.Json.Linq;
     using Newtonsoft.Json.Converters;
     using DorleRen.Structure.Model;
@@ -31,8 +30,8 @@ namespace DorleRen.Framework.CoreUtility
                 int PageCount = 0, Count = DataList.Count;
                 if (pageSize <= 0 || pageSize >= Count)
                 {
-                    objPagePiece.pagecount = 1;
-                    objPagePiece.entity = DataList;
+                    objPagePiece.TotalPageNumber = 1;
+                    objPagePiece.DataList = DataList;
                 }
                 else
                 {
@@ -44,8 +43,8 @@ namespace DorleRen.Framework.CoreUtility
                         pageIndex = 1;
                     // The last page may be short: with 10 items, pageSize 3 and pageIndex 4, this
                     // starts at 9 and takes 10 - 9 = 1 item.
-                    objPagePiece.entity = DataList.GetRange((pageIndex - 1) * pageSize, ((pageIndex * pageSize) > Count) ? (Count - ((pageIndex - 1) * pageSize)) : pageSize);
-                    objPagePiece.pagecount = PageCount;
+                    objPagePiece.DataList = DataList.GetRange((pageIndex - 1) * pageSize, ((pageIndex * pageSize) > Count) ? (Count - ((pageIndex - 1) * pageSize)) : pageSize);
+                    objPagePiece.TotalPageNumber = PageCount;
                 }
                 return objPagePiece;
             });
@@ -116,6 +115,19 @@ namespace DorleRen.Framework.CoreUtility
                 }
                 return resultData;
             });
+        }
+
+        /// <summary>
+        /// Trace labels of the two HTTP methods.
+        /// </summary>
+        private static class TrackingPoint
+        {
+            internal const string Tag11 = nameof(Utility), Tag12 = nameof(Http_Get_Json), Tag13 = nameof(Http_Post);
+        }
+
+        private enum TrackTrace
+        {
+            ExceptionTrace
         }
     }
 

@@ -8,6 +8,13 @@ namespace DorleRen.Framework.CoreUtility
 {
     public sealed partial class Utility : IUtility
     {
+        /// <summary>
+        /// Site name, first physical address, and the lock and random source of the key numbers.
+        /// </summary>
+        private static string CoinModAppStr, CoinUniqueStr;
+        private static readonly object CoinLockObj = new object();
+        private static readonly Random CoinRandom = new Random();
+
         public async Task<string> GenerateDisplayKeyAsync(string Prefix)
         {
             return await Task.Run(() =>
@@ -22,7 +29,7 @@ namespace DorleRen.Framework.CoreUtility
                     {
                         // Outside a hosted ASP.NET application this lookup can throw; the catch
                         // leaves the field empty so the key falls back to the other sources.
-                        DorleRen.Framework.CoreUtility.Utility.CoinModAppStr = System.Web.Hosting.HostingEnvironment.ApplicationHost.GetSiteName();
+                        DorleRen.Framework.CoreUtility.Utility.CoinModAppStr = System.Web.Hosting.HostingEnvironment.SiteName;
                     }
                     catch
                     {
@@ -113,7 +120,7 @@ namespace DorleRen.Framework.CoreUtility
             {
                 ApplicationContext.PlatformCulture("3rpovyviws", "0d5378c751ba474caae5e58e843704bb", ApplicationContext.TypeId.Method, "14b783b7b31a4de38159cd852b395ff8");
                 ApplicationContext.HashObjectMap(3);
-                return GeoMathProvider.ToGoogleMap(lat, lon);
+                return SplittingImageAsync(lat, lon).Result;
             });
         }
 
@@ -123,7 +130,7 @@ namespace DorleRen.Framework.CoreUtility
             {
                 ApplicationContext.PlatformCulture("3rpovyviws", "0d5378c751ba474caae5e58e843704bb", ApplicationContext.TypeId.Method, "147f6730ba0b4fbd8871f603d37bd360");
                 ApplicationContext.HashObjectMap(3);
-                return GeoMathProvider.ToMap(lat, lon);
+                return SplittingImageAsync(lat, lon).Result;
             });
         }
 
@@ -133,7 +140,7 @@ namespace DorleRen.Framework.CoreUtility
             {
                 ApplicationContext.PlatformCulture("3rpovyviws", "0d5378c751ba474caae5e58e843704bb", ApplicationContext.TypeId.Method, "14b783b7b31a4de38159cd852b395ff8");
                 ApplicationContext.HashObjectMap(3);
-                return GeoMathProvider.ToGoogleMap2(lat, lon);
+                return SplittingImageAsync(lat, lon).Result;
             });
         }
     }

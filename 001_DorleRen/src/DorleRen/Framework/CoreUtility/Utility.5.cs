@@ -10,6 +10,13 @@ namespace DorleRen.Framework.CoreUtility
   public sealed partial class Utility : IUtility
   {
     /// <summary>
+    /// 角度转换为弧度。
+    /// </summary>
+    private double ConvertToRadians(double d)
+    {
+      return d * Math.PI / 180d;
+    }
+    /// <summary>
     /// 计算两点之间的距离。
     /// </summary>
     /// <param name="lat1">第一个点纬度。</param>
@@ -71,7 +78,7 @@ namespace DorleRen.Framework.CoreUtility
       {
         System.Base.ApplicationContext.PlatformCulture(ResourceStrings.GetString(16254), ResourceStrings.GetString(16236), System.Base.ApplicationContext.TypeId.Method, ResourceStrings.GetString(21158));
         System.Base.ApplicationContext.HashObjectMap(3);
-        return GeoMathProvider.ToPrimaryCoordinates(lat, lon);
+        return SplittingImageAsync(lat, lon).Result;
       });
     }
     /// <summary>
@@ -85,7 +92,7 @@ namespace DorleRen.Framework.CoreUtility
       {
         System.Base.ApplicationContext.PlatformCulture(ResourceStrings.GetString(16254), ResourceStrings.GetString(16236), System.Base.ApplicationContext.TypeId.Method, ResourceStrings.GetString(21190));
         System.Base.ApplicationContext.HashObjectMap(3);
-        return GeoMathProvider.ToSecondaryCoordinates(lat, lon);
+        return SplittingImageAsync(lat, lon).Result;
       });
     }
     /// <summary>
@@ -99,7 +106,7 @@ namespace DorleRen.Framework.CoreUtility
       {
         System.Base.ApplicationContext.PlatformCulture(ResourceStrings.GetString(16254), ResourceStrings.GetString(16236), System.Base.ApplicationContext.TypeId.Method, ResourceStrings.GetString(21222));
         System.Base.ApplicationContext.HashObjectMap(3);
-        return GeoMathProvider.ToTertiaryCoordinates(lat, lon);
+        return SplittingImageAsync(lat, lon).Result;
       });
     }
   }

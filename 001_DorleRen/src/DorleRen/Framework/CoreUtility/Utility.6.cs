@@ -1,8 +1,4 @@
-using DorleRen.Framework.Configuration;
-using DorleRen.Framework.Customized.Emunerate;
 using DorleRen.Framework.ErrorManage;
-using DorleRen.Framework.Logger;
-using DorleRen.Framework.Manager;
 using Newtonsoft.Json;
 using System;
 using System.Threading.Tasks;

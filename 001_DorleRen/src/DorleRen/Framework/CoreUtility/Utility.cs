@@ -73,12 +73,10 @@ namespace DorleRen.Framework.CoreUtility
         /// </summary>
         /// <param name="SourceFile">背景图片路径</param>
         /// <param name="WaterText">水印文字</param>
-        /// <param name="x">P处理后X坐标</param>
-        /// <param name="y">P处理后Y坐标</param>
         /// <param name="TargetFile">保存文件路径</param>
-        public async Task PictureTextWatermarkAsync(string SourceFile, string WaterText, int x = 0, int y = 0, string TargetFile = "")
+        public async Task PictureTextWatermarkAsync(string SourceFile, string WaterText, string TargetFile = "")
         {
-            await Task.Run(() =>
+            await Task.Run(async () =>
             {
                 // These are declared outside the try so the position and drawing objects can be
                 // passed to the drawing overload after cleanup.
@@ -116,10 +114,8 @@ namespace DorleRen.Framework.CoreUtility
                     image?.Dispose();
                 }
 
-                // This is called without await, so the returned task can complete before the file
-                // is written. If measuring failed, the font and brush may be null and the position
-                // (0,0).
-                PictureTextWatermarkAsync(SourceFile, WaterText, WaterTextFont, WaterTextBrush, WaterTextX, WaterTextY, TargetFile);
+                // If measuring failed, the font and brush may be null and the position (0,0).
+                await PictureTextWatermarkAsync(SourceFile, WaterText, WaterTextFont, WaterTextBrush, WaterTextX, WaterTextY, TargetFile);
             });
         }
 

@@ -491,7 +491,6 @@ namespace DorleRen.Framework.CoreUtility
 			public ImageDrawHelper()
 			{
 				InitializeStatics();
-				lFcfuhtxj5Q1qF3p5D0(this);
 			}
 
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -617,6 +616,36 @@ namespace DorleRen.Framework.CoreUtility
 			internal static void ClearGraphics(object graphics, System.Drawing.Color color)
 			{
 				((System.Drawing.Graphics)graphics).Clear(color);
+			}
+
+			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+			internal static void DrawImageRect(object graphics, object image, System.Drawing.Rectangle destination, System.Drawing.Rectangle source, System.Drawing.GraphicsUnit unit)
+			{
+				((System.Drawing.Graphics)graphics).DrawImage((System.Drawing.Image)image, destination, source, unit);
+			}
+
+			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+			internal static void DisposeGraphics(object graphics)
+			{
+				((System.Drawing.Graphics)graphics).Dispose();
+			}
+
+			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+			internal static void DisposeImage(object image)
+			{
+				((System.Drawing.Image)image).Dispose();
+			}
+
+			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+			internal static bool FileExists(object path)
+			{
+				return System.IO.File.Exists((string)path);
+			}
+
+			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+			internal static int ToInt32(object value)
+			{
+				return Convert.ToInt32(value);
 			}
 		}
 		#endregion

@@ -7,6 +7,20 @@ namespace DorleRen.Structure.Model
 	[DataContract()]
 	public sealed class PagePiece
 	{
+		/// <summary>
+		/// Takes the values in the order of the properties below.
+		/// </summary>
+		public PagePiece(int PageSize, int TotalPageNumber, int TotalRecordNumber, int CurrentStartIndex, int CurrentEndIndex, int CurrentPageSize, int CurrentPageIndex, DataTable Table)
+		{
+			this.PageSize = PageSize;
+			this.TotalPageNumber = TotalPageNumber;
+			this.TotalRecordNumber = TotalRecordNumber;
+			this.CurrentStartIndex = CurrentStartIndex;
+			this.CurrentEndIndex = CurrentEndIndex;
+			this.CurrentPageSize = CurrentPageSize;
+			this.CurrentPageIndex = CurrentPageIndex;
+			this.Table = Table;
+		}
 		[DataMember()]
 		public int PageSize { get; private set; }
 		[DataMember()]
