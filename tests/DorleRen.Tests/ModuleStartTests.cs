@@ -8,13 +8,10 @@ namespace DorleRen.Tests
 		[Fact]
 		public void LoadingDorleRenEnablesTheEmbeddedAssemblyResolver()
 		{
-			// Nothing in the test calls Module1.Start: the module start runs it when DorleRen.dll loads.
-			string result = TestDomain.Run(() =>
-			{
-				new UniversalList();
-				return typeof(AssemblyLoading.EmbeddedAssemblyResolver).GetField("resolverEnabled", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null).ToString();
-			});
-			Assert.Equal("True", result);
+			// Nothing in the tests calls Module1.Start: the module start runs it when DorleRen.dll
+			// loads in this domain (TestDomain loads it here before making other domains).
+			object enabled = typeof(AssemblyLoading.EmbeddedAssemblyResolver).GetField("resolverEnabled", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			Assert.Equal(true, enabled);
 		}
 	}
 }

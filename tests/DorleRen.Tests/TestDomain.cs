@@ -21,6 +21,9 @@ namespace DorleRen.Tests
 		/// <summary>settings: key, value, key, value, ...</summary>
 		public static string Run(Func<string> body, params string[] settings)
 		{
+			// Mono starts a module once per process, in the first domain that loads it: load
+			// DorleRen here before any other domain does.
+			GC.KeepAlive(typeof(UniversalList));
 			string config = Path.Combine(Path.GetTempPath(), "dorleren-" + Guid.NewGuid().ToString("N") + ".config");
 			File.WriteAllText(config, "<configuration><appSettings>"
 				+ string.Concat(Enumerable.Range(0, settings.Length / 2).Select(i =>
