@@ -523,12 +523,12 @@ namespace DataAccess
             try
             {
                 //open a separate connection for the reader
-                var cnn = (IDbConnection)Activator.CreateInstance(connection.GetType());
+                var cnn = (IDbConnection)((ICloneable)connection).Clone();
 
-                // Only the connection string is copied, so any state set on the caller's
+                // Only the connection string is copied, as it was given: the string read back from
+                // a connection once opened has lost its password. Any state set on the caller's
                 // connection after it was opened is not carried over. prepareCommand opens this
                 // new connection.
-                cnn.ConnectionString = connection.ConnectionString;
 
                 //create a command and prepare it for execution
                 object cmd = cnn.CreateCommand();
@@ -536,13 +536,13 @@ namespace DataAccess
                 prepareCommand((IDbCommand)cmd, cnn, null, commandType, commandText, cmdParameters);
 
                 //create a reader
-                var dataReader = (IDataReader)((IDbCommand)cmd).ExecuteReader();
+                var dataReader = (IDataReader)((IDbCommand)cmd).ExecuteReader(CommandBehavior.CloseConnection);
 
                 //detach the parameters from the command object, so they can be used again.
                 ((IList)((IDbCommand)cmd).Parameters).Clear();
 
                 // The new connection is never closed in this method. It stays open for as long as
-                // the returned reader is in use, and the caller owns it from here on.
+                // the returned reader is in use, and closing the reader closes it.
                 return dataReader;
             }
             catch (System.Data.SqlClient.SqlException sex)
@@ -622,9 +622,7 @@ namespace DataAccess
                 var cnn = (IDbConnection)transaction.Connection;
 
                 //open a separate connection for the reader
-                var cnn_cmd = (IDbConnection)Activator.CreateInstance(cnn.GetType());
-
-                cnn_cmd.ConnectionString = cnn.ConnectionString;
+                var cnn_cmd = (IDbConnection)((ICloneable)cnn).Clone();
 
                 //create a command and prepare it for execution
                 object cmd = cnn_cmd.CreateCommand();
@@ -634,7 +632,7 @@ namespace DataAccess
                 prepareCommand((IDbCommand)cmd, cnn_cmd, null, commandType, commandText, cmdParameters);
 
                 //create a reader
-                var dataReader = (IDataReader)((IDbCommand)cmd).ExecuteReader();
+                var dataReader = (IDataReader)((IDbCommand)cmd).ExecuteReader(CommandBehavior.CloseConnection);
 
                 //detach the parameters from the command object, so they can be used again.
                 ((IList)((IDbCommand)cmd).Parameters).Clear();

@@ -91,10 +91,10 @@ namespace DataAccess2
         /// Asynchronous counterpart. The wrappers return the task directly without awaiting it, so
         /// exceptions thrown synchronously by an implementation reach the caller at call time.
         /// </summary>
-        protected abstract Task<int> ExecuteNonQueryAsync(
+        protected virtual Task<int> ExecuteNonQueryAsync(
     CommandType commandType,
     string query,
-    params IDataParameter[] cmdParameters);
+    params IDataParameter[] cmdParameters) => Task.Run(() => this.ExecuteNonQuery(commandType, query, cmdParameters));
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public Task<int> SqlExecuteNonQueryAsync(string query) => this.ExecuteNonQueryAsync(CommandType.Text, query, null);
@@ -129,10 +129,10 @@ namespace DataAccess2
         [MethodImpl(MethodImplOptions.NoInlining)]
         public IDataReader SpExecuteReader(string query, params IDataParameter[] cmdParameters) => this.ExecuteReader(CommandType.StoredProcedure, query, cmdParameters);
 
-        protected abstract Task<IDataReader> ExecuteReaderAsync(
+        protected virtual Task<IDataReader> ExecuteReaderAsync(
     CommandType commandType,
     string query,
-    params IDataParameter[] cmdParameters);
+    params IDataParameter[] cmdParameters) => Task.Run(() => this.ExecuteReader(commandType, query, cmdParameters));
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public Task<IDataReader> SqlExecuteReaderAsync(string query) => this.ExecuteReaderAsync(CommandType.Text, query, null);
@@ -176,10 +176,10 @@ namespace DataAccess2
         [MethodImpl(MethodImplOptions.NoInlining)]
         public object SpExecuteScalar(string query, params IDataParameter[] cmdParameters) => this.ExecuteScalar(CommandType.StoredProcedure, query, cmdParameters);
 
-        protected abstract Task<object> ExecuteScalarAsync(
+        protected virtual Task<object> ExecuteScalarAsync(
     CommandType commandType,
     string query,
-    params IDataParameter[] cmdParameters);
+    params IDataParameter[] cmdParameters) => Task.Run(() => this.ExecuteScalar(commandType, query, cmdParameters));
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public Task<object> SqlExecuteScalarAsync(string query) => this.ExecuteScalarAsync(CommandType.Text, query, null);
@@ -258,12 +258,12 @@ namespace DataAccess2
             this.ExecuteDataset(CommandType.StoredProcedure, query, result, tableName, cmdParameters);
         }
 
-        protected abstract Task ExecuteDatasetAsync(
+        protected virtual Task ExecuteDatasetAsync(
     CommandType commandType,
     string query,
     DataSet result,
     string tableName,
-    params IDataParameter[] cmdParameters);
+    params IDataParameter[] cmdParameters) => Task.Run(() => this.ExecuteDataset(commandType, query, result, tableName, cmdParameters));
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public Task SqlExecuteDatasetAsync(string query, DataSet result) => this.ExecuteDatasetAsync(CommandType.Text, query, result, null, null);
@@ -379,11 +379,11 @@ namespace DataAccess2
             return this.Execute<TableRowResult>(CommandType.StoredProcedure, query, this.BuildParameters(types, Params));
         }
 
-        protected abstract Task<IEnumerable<TableRowResult>> ExecuteAsync<TableRowResult>(
+        protected virtual Task<IEnumerable<TableRowResult>> ExecuteAsync<TableRowResult>(
     CommandType commandType,
     string query,
     params IDataParameter[] Params)
-            where TableRowResult : class, new();
+            where TableRowResult : class, new() => Task.Run(() => this.Execute<TableRowResult>(commandType, query, Params));
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public Task<IEnumerable<TableRowResult>> SqlExecuteAsync<TableRowResult>(
@@ -438,7 +438,7 @@ namespace DataAccess2
 
         /// <summary>
         /// Same property-to-parameter building as the generic overloads, so every property is sent
-        /// as a string input.
+        /// as an input.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public int SqlExecute(string query, object types, params IDataParameter[] Params) => this.Execute(CommandType.Text, query, this.BuildParameters(types, Params));
@@ -449,10 +449,10 @@ namespace DataAccess2
         [MethodImpl(MethodImplOptions.NoInlining)]
         public int SpExecute(string query, object types, params IDataParameter[] Params) => this.Execute(CommandType.StoredProcedure, query, this.BuildParameters(types, Params));
 
-        protected abstract Task<int> ExecuteAsync(
+        protected virtual Task<int> ExecuteAsync(
     CommandType commandType,
     string query,
-    params IDataParameter[] Params);
+    params IDataParameter[] Params) => Task.Run(() => this.Execute(commandType, query, Params));
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public Task<int> SqlExecuteAsync(string query, params IDataParameter[] Params) => this.ExecuteAsync(CommandType.Text, query, Params);
@@ -500,10 +500,10 @@ namespace DataAccess2
                 // The size comes from the text form of the value, and a null value counts as
                 // length 0.
                 int num = obj == null ? 0 : obj.ToString().Length;
-                // Every property is sent as DbType.String, whatever its CLR type, with 50 added to
-                // its text length. For example, the value "abc" gets size 53, the number 12345
-                // gets size 55, and null gets size 50.
-                IDataParameter parameterInput = this.CreateParameterInput(name, DbType.String, num + 50, obj);
+                // Each property is sent as the DbType named like its CLR type (Int32, DateTime,
+                // ...), else as DbType.String, with 50 added to its text length. For example, the
+                // value "abc" gets size 53, the number 12345 gets size 55, and null gets size 50.
+                IDataParameter parameterInput = this.CreateParameterInput(name, System.Enum.TryParse(obj?.GetType().Name, out DbType dbType) ? dbType : DbType.String, num + 50, obj);
                 dataParameterList.Add(parameterInput);
             }
             // The explicit parameters keep their own order after the property parameters. Calling

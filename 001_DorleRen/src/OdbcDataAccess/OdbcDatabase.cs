@@ -27,6 +27,15 @@ namespace OdbcDataAccess
         private string m_connectionString;
         private System.Data.Odbc.OdbcConnection m_connection;
         private OdbcTransaction m_transaction;
+
+        /// <summary>
+        /// Keeps the connection string and builds from it the one connection every call uses.
+        /// </summary>
+        public OdbcDatabase(string connectionString)
+        {
+            m_connectionString = connectionString;
+            m_connection = new System.Data.Odbc.OdbcConnection(connectionString);
+        }
         /// <summary>
         /// Create a parameter on the running transaction, or on the connection when no transaction exists
         /// </summary>

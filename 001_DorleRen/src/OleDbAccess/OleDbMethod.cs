@@ -23,6 +23,15 @@ namespace OleDbAccess
         private OleDbConnection con;
         private OleDbTransaction tran;
 
+        /// <summary>
+        /// Keeps the connection string and builds from it the one connection every call uses.
+        /// </summary>
+        public OleDbMethod(string connectionString)
+        {
+            this._connectionString = connectionString;
+            this.con = new OleDbConnection(connectionString);
+        }
+
 
         /// <summary>
         /// Reports the OleDb provider kind so the base type can tell this implementation apart.

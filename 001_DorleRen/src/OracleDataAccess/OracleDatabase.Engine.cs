@@ -20,6 +20,15 @@ namespace OracleDataAccess {
         /// back to null.
         /// </summary>
         private OracleTransaction transaction;
+
+        /// <summary>
+        /// Keeps the connection string and builds from it the one connection every call uses.
+        /// </summary>
+        public OracleDatabase(string connectionString)
+        {
+            this.connectionString = connectionString;
+            this.connection = new OracleConnection(connectionString);
+        }
         public override DorleRen.Framework.QueryEngine.DatabaseType DatabaseType { get { return DorleRen.Framework.QueryEngine.DatabaseType.Oracle; } }
         public override string ConnectionString { get { return connectionString; } }
         /// <summary>

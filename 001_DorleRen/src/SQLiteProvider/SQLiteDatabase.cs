@@ -24,6 +24,15 @@ namespace SQLiteProvider
         private SQLiteConnection connection;
         private SQLiteTransaction transaction;
 
+        /// <summary>
+        /// Keeps the connection string and builds from it the one connection every call uses.
+        /// </summary>
+        public SQLiteDatabase(string connectionString)
+        {
+            this.connectionString = connectionString;
+            this.connection = new SQLiteConnection(connectionString);
+        }
+
         public sealed override DatabaseType DatabaseType
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -37,7 +46,7 @@ namespace SQLiteProvider
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        protected sealed override IDataParameter neetuDVE08(string name, DbType type, int size, ParameterDirection direction, object value)
+        protected sealed override IDataParameter CreateParameter(string name, DbType type, int size, ParameterDirection direction, object value)
         {
             // While a transaction is open, parameters are built against the transaction rather
             // than the connection, in step with the command routing in the execute methods.
@@ -253,7 +262,7 @@ namespace SQLiteProvider
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        protected sealed override Task<object> X9wtownM41(CommandType cmdType, string cmdText, params IDataParameter[] cmdParameters)
+        protected sealed override Task<object> ExecuteScalarAsync(CommandType cmdType, string cmdText, params IDataParameter[] cmdParameters)
         {
             return Task.Run<object>(() =>
             {
@@ -400,7 +409,7 @@ namespace SQLiteProvider
             {
                 // With no transaction, this helper runs the command on the bare connection; the
                 // transaction path goes through its own helper.
-                return DataHelper.msmDUxBblo(connection, cmdType, cmdText, Params);
+                return DataHelper.ExecuteCommandNonQueryWithParams(connection, cmdType, cmdText, Params);
             }
 
             return DataHelper.ExecuteTransactionCommandNonQueryWithParams(transaction, cmdType, cmdText, Params);
@@ -425,7 +434,7 @@ namespace SQLiteProvider
 
                 if (transaction == null)
                 {
-                    return DataHelper.msmDUxBblo(connection, cmdType, cmdText, Params);
+                    return DataHelper.ExecuteCommandNonQueryWithParams(connection, cmdType, cmdText, Params);
                 }
 
                 return DataHelper.ExecuteTransactionCommandNonQueryWithParams(transaction, cmdType, cmdText, Params);

@@ -24,6 +24,15 @@ namespace SqlClientAccess
         /// </summary>
         private SqlTransaction transaction;
 
+        /// <summary>
+        /// Keeps the connection string and builds from it the one connection every call uses.
+        /// </summary>
+        public SqlDatabase(string connectionString)
+        {
+            this.connectionString = connectionString;
+            this.connection = new SqlConnection(connectionString);
+        }
+
         public override DorleRen.Framework.QueryEngine.DatabaseType DatabaseType => DorleRen.Framework.QueryEngine.DatabaseType.SQLServer;
         public override string ConnectionString => this.connectionString;
 
@@ -32,7 +41,7 @@ namespace SqlClientAccess
         /// before TransactionBegin is built against the connection, not the transaction that later
         /// runs it.
         /// </summary>
-        protected override IDataParameter neetuDVE08(string parameterName, DbType parameterType, int parameterSize, ParameterDirection parameterDirection, object value)
+        protected override IDataParameter CreateParameter(string parameterName, DbType parameterType, int parameterSize, ParameterDirection parameterDirection, object value)
         {
             if (this.transaction == null)
             {
@@ -249,7 +258,7 @@ namespace SqlClientAccess
             }
         }
 
-        protected override Task<object> X9wtownM41(CommandType cmdType, string cmdText, params IDataParameter[] cmdParameters)
+        protected override Task<object> ExecuteScalarAsync(CommandType cmdType, string cmdText, params IDataParameter[] cmdParameters)
         {
             return Task.Run<object>(() => {
                 if (cmdType == CommandType.Text)
@@ -397,7 +406,7 @@ namespace SqlClientAccess
         #region Execute
 
         /// <summary>
-        /// Without a transaction this calls DataHelper.msmDUxBblo. With one it calls the
+        /// Without a transaction this calls DataHelper.ExecuteCommandNonQueryWithParams. With one it calls the
         /// transaction variant, which sits apart from the one used by ExecuteNonQuery.
         /// </summary>
         protected override int Execute(CommandType cmdType, string cmdText, params IDataParameter[] Params)
@@ -416,7 +425,7 @@ namespace SqlClientAccess
 
             if (this.transaction == null)
             {
-                return DataHelper.msmDUxBblo(this.connection, cmdType, cmdText, Params);
+                return DataHelper.ExecuteCommandNonQueryWithParams(this.connection, cmdType, cmdText, Params);
             }
             else
             {
@@ -446,7 +455,7 @@ namespace SqlClientAccess
 
                 if (this.transaction == null)
                 {
-                    return DataHelper.msmDUxBblo(this.connection, cmdType, cmdText, Params);
+                    return DataHelper.ExecuteCommandNonQueryWithParams(this.connection, cmdType, cmdText, Params);
                 }
                 else
                 {

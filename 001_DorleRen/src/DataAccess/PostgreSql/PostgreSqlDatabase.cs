@@ -31,6 +31,15 @@ namespace DataAccess.PostgreSql
 		/// after a successful commit or rollback.
 		/// </summary>
 		private Npgsql.NpgsqlTransaction transaction;
+
+		/// <summary>
+		/// Keeps the connection string and builds from it the one connection every call uses.
+		/// </summary>
+		public PostgreSqlDatabase(string connectionString)
+		{
+			this.connectionString = connectionString;
+			this.connection = new Npgsql.NpgsqlConnection(connectionString);
+		}
 		public override DatabaseType DatabaseType
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
@@ -48,7 +57,7 @@ namespace DataAccess.PostgreSql
 			}
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		protected override IDataParameter neetuDVE08(string name, DbType dbType, int size, ParameterDirection direction, object value)
+		protected override IDataParameter CreateParameter(string name, DbType dbType, int size, ParameterDirection direction, object value)
 		{
 			// The parameter is built against the transaction whenever one is open, the same rule
 			// the command methods use to choose their target.
@@ -220,7 +229,7 @@ namespace DataAccess.PostgreSql
 			return DataHelper.ExecuteTransactionScalarWithParams(transaction, cmdType, cmdText, cmdParameters);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		protected override Task<object> X9wtownM41(CommandType cmdType, string cmdText, params IDataParameter[] cmdParameters)
+		protected override Task<object> ExecuteScalarAsync(CommandType cmdType, string cmdText, params IDataParameter[] cmdParameters)
 		{
 			// Same flow as ExecuteScalar, moved onto a pool thread with Task.Run.
 			return Task.Run(delegate
@@ -345,7 +354,7 @@ namespace DataAccess.PostgreSql
 			{
 				// The plain-connection path uses a different helper from the transactional
 				// ExecuteTransactionCommandNonQueryWithParams. Both return the count as an int.
-				return DataHelper.msmDUxBblo(connection, cmdType, cmdText, Params);
+				return DataHelper.ExecuteCommandNonQueryWithParams(connection, cmdType, cmdText, Params);
 			}
 			return DataHelper.ExecuteTransactionCommandNonQueryWithParams(transaction, cmdType, cmdText, Params);
 		}
@@ -366,7 +375,7 @@ namespace DataAccess.PostgreSql
 				ApplicationContext.HashObjectMap(10);
 				if (transaction == null)
 				{
-					return DataHelper.msmDUxBblo(connection, cmdType, cmdText, Params);
+					return DataHelper.ExecuteCommandNonQueryWithParams(connection, cmdType, cmdText, Params);
 				}
 				return DataHelper.ExecuteTransactionCommandNonQueryWithParams(transaction, cmdType, cmdText, Params);
 			});

@@ -5,13 +5,12 @@ using System.Data.Common;
 using Dm;
 using DorleRen.Extension;
 using MySqlConnector;
-using Oracle.ManagedDataAccess.Client;
+using System.Data.OracleClient;
 using Npgsql;
 using System.Data.SQLite;
 using System.Data.SqlClient;
 using System.Data.Odbc;
 using System.Data.OleDb;
-using DorleRen.Tool;
 using FirebirdSql.Data.FirebirdClient;
 
 namespace DorleRen.Framework.QueryEngine
@@ -387,19 +386,17 @@ namespace DorleRen.Framework.QueryEngine
         /// <exception cref="Exception">发生异常操作</exception>
         public static IDataReader ExecuteReader(IDbConnection _conn, CommandType cmdType, string cmdText, params IDataParameter[] cmdParameters)
         {
-            // This reader overload does not use _conn itself. It copies it by reflection, runs the
-            // command on the copy and returns a reader that is still bound to the open copy. The
-            // finally block then closes only _conn. Closing the returned reader is therefore the
-            // only thing that ends the copy's use, and nothing in this method closes the copy.
+            // This reader overload does not use _conn itself. It clones it, runs the command on the
+            // copy and returns a reader that is still bound to the open copy. The finally block
+            // then closes only _conn. Closing the returned reader closes the copy.
             try
             {
-                // 创建IDbConnection对象 深度拷贝连接对象
-                IDbConnection conn = ObjectCopier.DeepCopyByReflect(_conn);
+                // 创建IDbConnection对象 拷贝连接对象
+                IDbConnection conn = (IDbConnection)((ICloneable)_conn).Clone();
 
-                // The connection string is assigned again after the reflective copy so the copy
-                // connects with the same settings as _conn. PrepareCommand then opens the copy,
-                // because a copy that has never been opened is not in the Open state.
-                conn.ConnectionString = _conn.ConnectionString;
+                // The clone keeps the connection string as _conn was given it (the string read
+                // back from an opened connection has lost its password). PrepareCommand then opens
+                // the copy, because a copy that has never been opened is not in the Open state.
 
                 // 创建IDbCommand对象
                 IDbCommand cmd = conn.CreateCommand();
@@ -407,7 +404,7 @@ namespace DorleRen.Framework.QueryEngine
                 PrepareCommand(cmd, conn, null, cmdType, cmdText, cmdParameters);
 
                 // 执行目标Sql语句
-                IDataReader val = cmd.ExecuteReader();
+                IDataReader val = cmd.ExecuteReader(CommandBehavior.CloseConnection);
 
                 // 清除IDataParameter对象中的所有参数
                 cmd.Parameters.Clear();
@@ -456,7 +453,7 @@ namespace DorleRen.Framework.QueryEngine
         /// <returns>IDataReader对象</returns>
         public static IDataReader ExecuteReader(IDbTransaction trans, CommandType cmdType, string cmdText, params IDataParameter[] cmdParameters)
         {
-            // The transactional reader overload also runs on a reflective copy of
+            // The transactional reader overload also runs on a clone of
             // trans.Connection, and it passes null as the transaction to PrepareCommand. The
             // command is therefore never assigned trans, and it executes on the copy's own
             // session. The original connection is left open here, so the transaction stays usable
@@ -466,11 +463,10 @@ namespace DorleRen.Framework.QueryEngine
                 // 获取当前事务连接对象
                 var _conn = trans.Connection;
                 // 创建IDbConnection对象
-                IDbConnection conn = ObjectCopier.DeepCopyByReflect(_conn);
+                IDbConnection conn = (IDbConnection)((ICloneable)_conn).Clone();
 
-                // As in the connection overload, the copy takes the original connection string
+                // As in the connection overload, the copy keeps the original connection string
                 // before PrepareCommand opens it.
-                conn.ConnectionString = _conn.ConnectionString;
 
                 // 创建IDbCommand对象
                 IDbCommand cmd = conn.CreateCommand();
@@ -478,7 +474,7 @@ namespace DorleRen.Framework.QueryEngine
                 PrepareCommand(cmd, conn, null, cmdType, cmdText, cmdParameters);
 
                 // 执行目标Sql语句
-                IDataReader val = cmd.ExecuteReader();
+                IDataReader val = cmd.ExecuteReader(CommandBehavior.CloseConnection);
 
                 // 清除IDataParameter对象中的所有参数
                 cmd.Parameters.Clear();

@@ -23,6 +23,8 @@ namespace DorleRen.Framework.QueryEngine
         SQLite,
         PostgreSql,
         OleDb,
-        Odbc
+        Odbc,
+        FireBird,
+        DaMeng
     }
 }

@@ -1,5 +1,6 @@
 #nullable disable
 using System;
+using AbstractDataAccess = DataAccess2.DataAccessBase;
 using System.Base;
 using System.Collections.Generic;
 using System.Data;
