@@ -10,17 +10,10 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Xml.XPath;
 using DorleRen.Framework;
-using DorleRen.Framework.Assistants;
-using DorleRen.Framework.Common;
-using DorleRen.Framework.CoreData;
 using DorleRen.Framework.CoreUtility;
 using DorleRen.Framework.ErrorManage;
-using DorleRen.Framework.FileManage;
-using DorleRen.Framework.PowerEngine;
 using DorleRen.Framework.QueryEngine;
 using DorleRen.Structure.Base;
-using DorleRen.Structure.Base.Controls;
-using DorleRen.Structure.Base.Model;
 using PathUtilities;
 /*</wtd-imports>*/
 
@@ -53,6 +46,14 @@ namespace PowerAreas
 			// Matching ignores case and needs a public parameterless constructor; CreateInstance
 			// returns null when no such type exists in the same assembly.
 			return Assembly.Load(AssemblyName).CreateInstance(LogicFormName, true);
+		}
+		/// <summary>
+		/// Per request: the values live in the current request's items.
+		/// </summary>
+		object IWebPowerArea.this[object Key]
+		{
+			get { return System.Web.HttpContext.Current.Items[Key]; }
+			set { System.Web.HttpContext.Current.Items[Key] = value; }
 		}
 		
 		IError ILogicPowerArea.GetIError()
@@ -88,8 +89,8 @@ namespace PowerAreas
 			DatabaseInfo dbInfo =
 				new DatabaseInfo
 				{
-					ConnectionString = (string)ConfigLoader.ResolveFilePath("server=127.0.0.1;port=3306;UID=sa;PASSWORD=<password>;Database=appdb;"),
-					DatabaseType = (DatabaseType)Enum.Parse(typeof(DatabaseType), ConfigLoader.ResolveFilePath("MySqlDatabase"), true),
+					ConnectionString = (string)ConfigLoader.ResolveFilePath(Resources.ResourceStrings.qx67IuhTRW(70)),
+					DatabaseType = (DatabaseType)Enum.Parse(typeof(DatabaseType), ConfigLoader.ResolveFilePath(Resources.ResourceStrings.qx67IuhTRW(42)), true),
 				};
 			return DataAccessFactory.Create(dbInfo);
 		}
@@ -129,8 +130,8 @@ namespace PowerAreas
 			DatabaseInfo dbInfo =
 				new DatabaseInfo
 				{
-					ConnectionString = (string)ConfigLoader.ResolveFilePath("server=127.0.0.1;port=3306;UID=sa;PASSWORD=<password>;Database=appdb;"),
-					DatabaseType = (DatabaseType)Enum.Parse(typeof(DatabaseType), ConfigLoader.ResolveFilePath("MySqlDatabase"), true),
+					ConnectionString = (string)ConfigLoader.ResolveFilePath(Resources.ResourceStrings.qx67IuhTRW(70)),
+					DatabaseType = (DatabaseType)Enum.Parse(typeof(DatabaseType), ConfigLoader.ResolveFilePath(Resources.ResourceStrings.qx67IuhTRW(42)), true),
 				};
 			return DataAccessFactory.Create(dbInfo);
 		}
@@ -177,8 +178,8 @@ namespace PowerAreas
 			DatabaseInfo dbInfo =
 				new DatabaseInfo
 				{
-					ConnectionString = (string)ConfigLoader.ResolveFilePath("server=127.0.0.1;port=3306;UID=sa;PASSWORD=<password>;Database=appdb;"),
-					DatabaseType = (DatabaseType)Enum.Parse(typeof(DatabaseType), ConfigLoader.ResolveFilePath("MySqlDatabase"), true),
+					ConnectionString = (string)ConfigLoader.ResolveFilePath(Resources.ResourceStrings.qx67IuhTRW(70)),
+					DatabaseType = (DatabaseType)Enum.Parse(typeof(DatabaseType), ConfigLoader.ResolveFilePath(Resources.ResourceStrings.qx67IuhTRW(42)), true),
 				};
 			return DataAccessFactory.Create(dbInfo);
 		}
