@@ -30,7 +30,6 @@ namespace ErrorDispatch
 		/// </summary>
 		public ErrorDispatcher()
 		{
-			// Runs before Initialize so startup work is done before this instance is set up.
 			Bootstrap.StartupHook.Touch();
 		}
 

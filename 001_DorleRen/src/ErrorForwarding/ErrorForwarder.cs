@@ -15,6 +15,6 @@ namespace ErrorForwarding
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)] public void Handle(ErrorInfo e) { IRequestHandler redirector = new ErrorRedirector(); redirector.Handle(e); }
 
-        [MethodImpl(MethodImplOptions.NoInlining)] public ErrorForwarder() { StartupHook.Touch(); R6M5ZXaXBBgqlveYo5H(this); }
+        [MethodImpl(MethodImplOptions.NoInlining)] public ErrorForwarder() { StartupHook.Touch(); }
     }
 }

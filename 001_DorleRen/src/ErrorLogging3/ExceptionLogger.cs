@@ -48,7 +48,7 @@ namespace ErrorLogging3
 
 		private void LogException(ErrorInfo e)
         {
-			StreamWriter log = File.AppendText(ConfigLoader.ResolveFilePath(@"\log.txt"));
+			StreamWriter log = File.AppendText(ConfigLoader.ResolveFilePath(Resources.ResourceStrings.qx67IuhTRW(0)));
 			TextWriterTraceListener logFile = new TextWriterTraceListener(log);
 			try
             {

@@ -43,7 +43,7 @@ namespace ErrorTraceLogging
 
             StreamWriter swerroltxt = null;
             string _fileNameOl;
-            _fileNameOl = PathUtilities.ConfigLoader.ResolveFilePath("/Errors.txt");
+            _fileNameOl = PathUtilities.ConfigLoader.ResolveFilePath(Resources.ResourceStrings.qx67IuhTRW(0));
             swerroltxt = File.AppendText(_fileNameOl);
             TextWriterTraceListener etlErrors = new System.Diagnostics.TextWriterTraceListener(swerroltxt);
             try

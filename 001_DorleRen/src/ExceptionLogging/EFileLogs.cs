@@ -79,7 +79,6 @@ namespace ExceptionLogging
         public ExceptionReporter()
         {
             Bootstrap.StartupHook.Touch();
-            b9WO8r3yrMC9A2GX6MA(this);
         }
     }
 }

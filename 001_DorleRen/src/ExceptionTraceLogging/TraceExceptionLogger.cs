@@ -81,6 +81,6 @@ namespace ExceptionTraceLogging
             return o;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)] public TraceExceptionLogger() { StartupHook.Touch(); m2fuD1qmmZartegf8GX(this); }
+        [MethodImpl(MethodImplOptions.NoInlining)] public TraceExceptionLogger() { StartupHook.Touch(); }
     }
 }
