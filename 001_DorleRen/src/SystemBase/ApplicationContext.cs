@@ -23,7 +23,11 @@ namespace System.Base
 
 		internal static void PlatformCulture(string area, string name, TypeId kind, string detail)
 		{
-			Trace.WriteLine(area + "." + name + " (" + kind + ") " + detail);
+			// Taken as the error log takes it, so this line never lands inside an error entry.
+			lock (Trace.Listeners)
+			{
+				Trace.WriteLine(area + "." + name + " (" + kind + ") " + detail);
+			}
 		}
 
 		internal static void HashObjectMap(int slot)

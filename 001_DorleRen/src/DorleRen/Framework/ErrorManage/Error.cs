@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Threading.Tasks;
 using ErrorDispatch;
 using ErrorLogging;
@@ -12,21 +13,25 @@ namespace DorleRen.Framework.ErrorManage
 	public sealed class Error : IError
 	{
 		/// <summary>
-		/// The logger adds and closes process-wide trace listeners, so one entry is written at a
-		/// time.
+		/// Writes the entry to the log file (setting RS0), then transfers the current request to
+		/// the error page (setting RS20). The logger adds and closes process-wide trace listeners,
+		/// so the entry is written under a lock on <see cref="Trace.Listeners"/>, which the product's
+		/// trace line (ApplicationContext.PlatformCulture) takes too: one entry at a time, and no
+		/// other line inside it.
 		/// </summary>
-		private static readonly object LogLock = new object();
-
 		public void PrintError(string errNumber, Exception err)
 		{
 			ErrorInfo info;
-			lock (LogLock)
+			lock (Trace.Listeners)
 			{
 				info = new ExceptionLogger().CreateResult(errNumber, err);
 			}
 			new ErrorDispatcher().Handle(info);
 		}
 
+		/// <summary>
+		/// Runs <see cref="PrintError"/> on a thread-pool task.
+		/// </summary>
 		public Task PrintErrorAsync(string errNumber, Exception err)
 		{
 			return Task.Run(() => PrintError(errNumber, err));
