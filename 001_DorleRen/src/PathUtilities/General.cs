@@ -80,28 +80,33 @@ namespace PathUtilities
 			{
 				return;
 			}
-			// The log path is resolved through ResolveFilePath, so it throws if that setting is
-			// missing or its file is absent on first use.
-			StreamWriter sw = File.AppendText(ResolveFilePath(ResourceStrings.qx67IuhTRW(0)));
-			TextWriterTraceListener TraceTextWriter = new TextWriterTraceListener(sw);
-			try
+			// Entries are written under the lock that Error and PlatformCulture take, so the
+			// Trace.Close below can't close another entry's file.
+			lock (Trace.Listeners)
 			{
-				Trace.Listeners.Add(TraceTextWriter);
-				Trace.WriteLine(ResourceStrings.qx67IuhTRW(168) + DateTime.Now.ToString() + ResourceStrings.qx67IuhTRW(168));
-				Trace.Indent();
-				Trace.WriteLine(ResourceStrings.qx67IuhTRW(190));
-				Trace.Unindent();
-				Trace.WriteLine("");
-				Trace.Flush();
-				// The listener is removed right after use so later trace output does not go to a
-				// closed writer.
-				Trace.Close();
-				Trace.Listeners.Remove(TraceTextWriter);
-			}
-			finally
-			{
-				TraceTextWriter.Close();
-				sw.Close();
+				// The log path is resolved through ResolveFilePath, so it throws if that setting is
+				// missing or its file is absent on first use.
+				StreamWriter sw = File.AppendText(ResolveFilePath(ResourceStrings.qx67IuhTRW(0)));
+				TextWriterTraceListener TraceTextWriter = new TextWriterTraceListener(sw);
+				try
+				{
+					Trace.Listeners.Add(TraceTextWriter);
+					Trace.WriteLine(ResourceStrings.qx67IuhTRW(168) + DateTime.Now.ToString() + ResourceStrings.qx67IuhTRW(168));
+					Trace.Indent();
+					Trace.WriteLine(ResourceStrings.qx67IuhTRW(190));
+					Trace.Unindent();
+					Trace.WriteLine("");
+					Trace.Flush();
+					// The listener is removed right after use so later trace output does not go to a
+					// closed writer.
+					Trace.Close();
+					Trace.Listeners.Remove(TraceTextWriter);
+				}
+				finally
+				{
+					TraceTextWriter.Close();
+					sw.Close();
+				}
 			}
 		}
 
