@@ -14,6 +14,24 @@ namespace DatabaseSelection
         #endregion
 
         #region Public Method
+        /// <summary>
+        /// Entries are only added when missing, so a second selector for a known cluster continues
+        /// the existing rotation; the index starts at -1 so the first call takes the weight step.
+        /// </summary>
+        public DatabaseSelector(DatabaseCluster cluster)
+        {
+            this._databaseList = cluster;
+            lock (_lockObjectList)
+            {
+                if (!_lockObjectList.ContainsKey(cluster.Id))
+                {
+                    _lockObjectList.Add(cluster.Id, new object());
+                    _databaseIdAndCurrentIndexList.Add(cluster.Id, -1);
+                    _databaseIdAndCurrentWeightList.Add(cluster.Id, 0);
+                }
+            }
+        }
+
         public DatabaseEntry GetNextDatabase()
         {
             DatabaseEntry result;

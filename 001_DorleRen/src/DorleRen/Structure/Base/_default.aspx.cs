@@ -8,17 +8,10 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Xml.XPath;
 using DorleRen.Framework;
-using DorleRen.Framework.Assistants;
-using DorleRen.Framework.Common;
-using DorleRen.Framework.CoreData;
 using DorleRen.Framework.CoreUtility;
 using DorleRen.Framework.ErrorManage;
-using DorleRen.Framework.FileManage;
-using DorleRen.Framework.PowerEngine;
 using DorleRen.Framework.QueryEngine;
 using DorleRen.Structure.Base;
-using DorleRen.Structure.Base.Controls;
-using DorleRen.Structure.Base.Model;
 using Resources;
 /*</wtd-imports>*/
 

@@ -188,8 +188,8 @@ namespace DorleRen.Structure.Model
 
                 eventArgs = new AspectEventArgs(true, AssemblyName, NamespaceName, TypeName, ref ReturnValue, ParameterInfos, Parameters);
 
-                Instance.IE0WvJPawx(new AspectEventHandler(aspectRule.PostProcess));
-                Instance.uoLW8PEgme(eventArgs);
+                Instance.AddPostProcessHandler(new AspectEventHandler(aspectRule.PostProcess));
+                Instance.RaisePostProcess(eventArgs);
                 Instance.RemovePostProcessHandler(new AspectEventHandler(aspectRule.PostProcess));
 
                 if (!eventArgs.Continue) { continueWithMethodCall = false; } // An aspect cancels processing.
