@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Text;
 
@@ -22,6 +23,7 @@ namespace DorleRen.Structure.Model
 		}
 
 		// -------------------------------------------------------------
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		protected T InvokeWebApi<T>(Dictionary<string, object> ParamData)
 		{
 			System.Base.ApplicationContext.PlatformCulture("臥槽測試程序", "方法呼叫完成。"
@@ -47,6 +49,7 @@ namespace DorleRen.Structure.Model
 		}
 
 		// -------------------------------------------------------------
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		private string AssemblyLiteralString()
 		{
 			string Method = new StackTrace(true).GetFrame(3).GetMethod().Name;
@@ -88,6 +91,7 @@ namespace DorleRen.Structure.Model
 		}
 
 		// -------------------------------------------------------------
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		private Dictionary<string, string> CreateHeader()
 		{
 			string Now = NomalizeTimeSerial();
