@@ -35,15 +35,16 @@ namespace ErrorPages
                     RedirectUrl = HttpContext.Current.Request.ApplicationPath + "/" + RedirectUrl;
                 }
 
-                // Values are concatenated without URL encoding, so an "&", "=" or "#" inside a
-                // message changes how the query string is split.
-                RedirectUrl = RedirectUrl + "?" + "NameSpace=" + e.NameSpace
-												+ "&" + "ClassName=" + e.ClassName
-												+ "&" + "MethodName=" + e.MethodName
-												+ "&" + "ErrorNumber=" + e.ErrNumber
-												+ "&" + "ErrorSource=" + e.ErrSource
-												+ "&" + "ErrorDescription=" + e.ErrDescription
-												+ "&" + "ErrorDetail=" + e.ErrDetail;
+                // Values are URL-encoded, so an "&", "=" or "#" inside a message can't change how
+                // the query string is split, and Mono's Server.Transfer, which refuses any ":" in
+                // the path and its query string, takes the stack trace.
+                RedirectUrl = RedirectUrl + "?" + "NameSpace=" + HttpUtility.UrlEncode(e.NameSpace)
+												+ "&" + "ClassName=" + HttpUtility.UrlEncode(e.ClassName)
+												+ "&" + "MethodName=" + HttpUtility.UrlEncode(e.MethodName)
+												+ "&" + "ErrorNumber=" + HttpUtility.UrlEncode(e.ErrNumber)
+												+ "&" + "ErrorSource=" + HttpUtility.UrlEncode(e.ErrSource)
+												+ "&" + "ErrorDescription=" + HttpUtility.UrlEncode(e.ErrDescription)
+												+ "&" + "ErrorDetail=" + HttpUtility.UrlEncode(e.ErrDetail);
 
                 //注意，这里文件路径要设置正确才能跳转到正确的异常页面
                 HttpContext.Current.Server.Transfer(RedirectUrl);

@@ -6,6 +6,13 @@ namespace DorleRen.Structure.Model
 {
     public abstract class FramesetModel : System.Web.UI.UserControl
     {
+		/// <summary>
+		/// Renders the frameset that BuildFrameset makes from the XML map (setting RS106).
+		/// </summary>
+		protected override void Render(HtmlTextWriter writer)
+		{
+			writer.Write(BuildFrameset());
+		}
 
 		private string BuildFrameset()
 		{

@@ -1,0 +1,2 @@
+<%@ Page Language="C#" AutoEventWireup="false" %>
+<% throw new InvalidOperationException(Request["message"]); %>
