@@ -35,8 +35,7 @@ namespace DatabaseSelection
         public DatabaseEntry GetNextDatabase()
         {
             DatabaseEntry result;
-            // Throws KeyNotFoundException unless a lock object for this cluster id is already
-            // present in the dictionary.
+            // The constructor has added this cluster's lock object.
             lock (_lockObjectList[this._databaseList.Id])
             {
                 // A null from doBalance, which happens when the maximum weight is 0, falls back to

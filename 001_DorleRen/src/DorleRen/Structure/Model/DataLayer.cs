@@ -11,8 +11,8 @@ namespace DorleRen.Structure.Model
 		#region FIELDS
 		int _ReturnValue;
 		System.Data.DataTable _table;
-		Hashtable _parameters;
-		UniversalList _parameterKeys;
+		Hashtable _parameters = new Hashtable();
+		UniversalList _parameterKeys = new UniversalList();
 		DorleRen.Framework.QueryEngine.IDataAccess _IDA;
 		#endregion
 
@@ -198,7 +198,7 @@ namespace DorleRen.Structure.Model
 					dataParameter = new Npgsql.NpgsqlParameter[nodeLists.Count + 1];
 					break;
 				default:
-					dataParameter = new System.Data.SqlClient.SqlParameter[nodeLists.Count + 1];
+					dataParameter = new System.Data.IDataParameter[nodeLists.Count + 1];
 					break;
 			}
 
@@ -325,7 +325,7 @@ namespace DorleRen.Structure.Model
 					var para = outputParameterList[parameterIndex] as System.Data.IDataParameter;
 					this._parameters[para.ParameterName.Remove(0, 1)] = para.Value;
 				}
-				this._ReturnValue = int.Parse(parameterArray[parameterArray.GetLength(0) - 1].Value.ToString());
+				this._ReturnValue = Convert.ToInt32(parameterArray[parameterArray.GetLength(0) - 1].Value);
 				this._parameterKeys.Clear();
 			}
 			catch (System.Exception lException)
