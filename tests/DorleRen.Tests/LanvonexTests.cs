@@ -13,26 +13,31 @@ namespace DorleRen.Tests
 		[Fact]
 		public void AccessRightOverWcfSplitsBetween27And28()
 		{
-			var free = new TcpListener(IPAddress.Loopback, 0);
-			free.Start();
-			var address = new Uri("http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/");
-			free.Stop();
-			var host = new ServiceHost(typeof(MyBaseService), address);
-			host.AddServiceEndpoint(typeof(IBase), new BasicHttpBinding(), "");
-			host.Open();
-			var factory = new ChannelFactory<IBase>(new BasicHttpBinding(), new EndpointAddress(address));
-			try
+			// In its own domain: Mono's WCF client leaves a completed ambient transaction on the
+			// calling thread, which database providers then refuse.
+			string answers = TestDomain.Run(() =>
 			{
-				IBase channel = factory.CreateChannel();
-				Person p27 = channel.AccessRight(27), p28 = channel.AccessRight(28);
-				Assert.Equal("学生/员工|27|0", p27.name + "|" + p27.age + "|" + p27.right);
-				Assert.Equal("管理员|28|1", p28.name + "|" + p28.age + "|" + p28.right);
-			}
-			finally
-			{
-				factory.Abort();
-				host.Close();
-			}
+				var free = new TcpListener(IPAddress.Loopback, 0);
+				free.Start();
+				var address = new Uri("http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/");
+				free.Stop();
+				var host = new ServiceHost(typeof(MyBaseService), address);
+				host.AddServiceEndpoint(typeof(IBase), new BasicHttpBinding(), "");
+				host.Open();
+				var factory = new ChannelFactory<IBase>(new BasicHttpBinding(), new EndpointAddress(address));
+				try
+				{
+					IBase channel = factory.CreateChannel();
+					Person p27 = channel.AccessRight(27), p28 = channel.AccessRight(28);
+					return p27.name + "|" + p27.age + "|" + p27.right + " " + p28.name + "|" + p28.age + "|" + p28.right;
+				}
+				finally
+				{
+					factory.Abort();
+					host.Close();
+				}
+			});
+			Assert.Equal("学生/员工|27|0 管理员|28|1", answers);
 		}
 	}
 }
