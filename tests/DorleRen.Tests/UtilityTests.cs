@@ -189,7 +189,9 @@ namespace DorleRen.Tests
 			var host = new ServiceHost(typeof(Echo), new Uri(address));
 			host.AddServiceEndpoint(typeof(IEcho), new BasicHttpBinding(), "a");
 			host.AddServiceEndpoint(typeof(IEcho), new BasicHttpBinding(), "b");
-			host.Open();
+			// On a thread of its own: Mono's ServiceHost leaves a completed ambient transaction on
+			// the thread that opens and closes it, which database providers then refuse.
+			RunOnOwnThread(host.Open);
 			try
 			{
 				string calls = TestDomain.Run(() =>
@@ -201,8 +203,15 @@ namespace DorleRen.Tests
 			}
 			finally
 			{
-				host.Close();
+				RunOnOwnThread(host.Close);
 			}
+		}
+
+		static void RunOnOwnThread(Action action)
+		{
+			var thread = new System.Threading.Thread(() => action());
+			thread.Start();
+			thread.Join();
 		}
 
 		[Fact]
