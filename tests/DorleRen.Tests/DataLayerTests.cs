@@ -16,7 +16,7 @@ namespace DorleRen.Tests
 	{
 		// [DataSource] takes constants: the servers and users .ci/run makes.
 		const string Pg = "Host=127.0.0.1;Port=5432;Database=dorleren;Username=dorleren;Password=dorleren";
-		const string Fb = "DataSource=127.0.0.1;Database=/var/lib/firebird/3.0/data/dorleren.fdb;User=dorleren;Password=dorleren";
+		const string Fb = "DataSource=127.0.0.1;Database=/var/lib/firebird/3.0/data/dorleren.fdb;User=dorleren;Password=dorleren;Pooling=false";
 
 		[DataSourceCluster("main")]
 		public class MainData : DataLayer { }

@@ -1,6 +1,4 @@
 using System;
-using System.Net;
-using System.Net.Sockets;
 using System.ServiceModel;
 using LANVONEX.Interface;
 using LANVONEX.Service;
@@ -13,14 +11,11 @@ namespace DorleRen.Tests
 		[Fact]
 		public void AccessRightOverWcfSplitsBetween27And28()
 		{
-			// In its own domain: Mono's WCF client leaves a completed ambient transaction on the
-			// calling thread, which database providers then refuse.
+			// In its own domain: Mono's ServiceHost leaves a completed ambient transaction on the
+			// thread that opens it, which database providers then refuse.
 			string answers = TestDomain.Run(() =>
 			{
-				var free = new TcpListener(IPAddress.Loopback, 0);
-				free.Start();
-				var address = new Uri("http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/");
-				free.Stop();
+				var address = new Uri("http://127.0.0.1:" + TestDomain.FreePort() + "/");
 				var host = new ServiceHost(typeof(MyBaseService), address);
 				host.AddServiceEndpoint(typeof(IBase), new BasicHttpBinding(), "");
 				host.Open();

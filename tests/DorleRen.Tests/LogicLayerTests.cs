@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.ServiceModel;
@@ -67,15 +66,6 @@ namespace DorleRen.Tests
 
 	public class LogicLayerTests
 	{
-		private static int FreePort()
-		{
-			var probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			return port;
-		}
-
 		/// <summary>Runs body with a log file and a map file holding map (setting RS106).</summary>
 		private static string WithMap(string map, Func<string> body)
 		{
@@ -120,7 +110,7 @@ namespace DorleRen.Tests
 		[Fact]
 		public async Task InvokeWebApiPostsTheSignedCallAndReadsTheAnswer()
 		{
-			string prefix = "http://127.0.0.1:" + FreePort() + "/api/";
+			string prefix = "http://127.0.0.1:" + TestDomain.FreePort() + "/api/";
 			var listener = new HttpListener();
 			listener.Prefixes.Add(prefix);
 			listener.Start();
@@ -153,7 +143,7 @@ namespace DorleRen.Tests
 		{
 			Assert.Equal("hi ann!", WithMap(AspectMap, () =>
 			{
-				var address = new Uri("http://127.0.0.1:" + FreePort() + "/");
+				var address = new Uri("http://127.0.0.1:" + TestDomain.FreePort() + "/");
 				var host = new ServiceHost(typeof(GreetService), address);
 				host.AddServiceEndpoint(typeof(IGreet), new BasicHttpBinding(), "");
 				host.Open();

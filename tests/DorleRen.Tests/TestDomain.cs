@@ -18,6 +18,13 @@ namespace DorleRen.Tests
 			}
 		}
 
+		/// <summary>
+		/// Under Mono, making a domain while another is made, and unloading one whose services or
+		/// listeners left work behind, bring the runtime down: domains are made one at a time and
+		/// live until the test run ends.
+		/// </summary>
+		private static readonly object DomainLock = new object();
+
 		/// <summary>settings: key, value, key, value, ...</summary>
 		public static string Run(Func<string> body, params string[] settings)
 		{
@@ -29,18 +36,24 @@ namespace DorleRen.Tests
 				+ string.Concat(Enumerable.Range(0, settings.Length / 2).Select(i =>
 					"<add key=\"" + settings[2 * i] + "\" value=\"" + System.Security.SecurityElement.Escape(settings[2 * i + 1]) + "\"/>"))
 				+ "</appSettings></configuration>");
-			AppDomain domain = AppDomain.CreateDomain("test-" + Guid.NewGuid().ToString("N"), null,
-				new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
-			try
+			Runner runner;
+			lock (DomainLock)
 			{
-				var runner = (Runner)domain.CreateInstanceAndUnwrap(typeof(Runner).Assembly.FullName, typeof(Runner).FullName);
-				return runner.Run(body);
+				AppDomain domain = AppDomain.CreateDomain("test-" + Guid.NewGuid().ToString("N"), null,
+					new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
+				runner = (Runner)domain.CreateInstanceAndUnwrap(typeof(Runner).Assembly.FullName, typeof(Runner).FullName);
 			}
-			finally
-			{
-				AppDomain.Unload(domain);
-				File.Delete(config);
-			}
+			return runner.Run(body);
+		}
+
+		/// <summary>A free port on 127.0.0.1.</summary>
+		public static int FreePort()
+		{
+			var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			return port;
 		}
 
 		/// <summary>A new empty file in the temp folder.</summary>

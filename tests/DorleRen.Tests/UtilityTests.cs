@@ -6,7 +6,6 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.ServiceModel;
 using System.Text;
 using System.Threading.Tasks;
@@ -35,15 +34,6 @@ namespace DorleRen.Tests
 	public class UtilityTests
 	{
 		private readonly IUtility utility = new Utility();
-
-		private static int FreePort()
-		{
-			var probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			return port;
-		}
 
 		[Fact]
 		public void PagePartitionClampsAPagePastTheEndForEachSourceKind()
@@ -89,7 +79,7 @@ namespace DorleRen.Tests
 		[Fact]
 		public void HttpGetAndPostReachAListener()
 		{
-			string prefix = "http://127.0.0.1:" + FreePort() + "/";
+			string prefix = "http://127.0.0.1:" + TestDomain.FreePort() + "/";
 			var listener = new HttpListener();
 			listener.Prefixes.Add(prefix);
 			listener.Start();
@@ -180,7 +170,7 @@ namespace DorleRen.Tests
 		[Fact]
 		public void GetServicePicksEndpointsByWeightAndCallsTheService()
 		{
-			string address = "http://127.0.0.1:" + FreePort() + "/";
+			string address = "http://127.0.0.1:" + TestDomain.FreePort() + "/";
 			string map = TestDomain.NewFile(".xml"), log = TestDomain.NewFile(".log");
 			File.WriteAllText(map, "<configuration><serviceMemberApp><applicationGroups><group id='IEcho'>"
 				+ "<application id='a' enable='true' weight='2' bindType='basicHttpBinding' address='" + address + "a'/>"
