@@ -85,19 +85,22 @@ namespace DorleRen.Tests
 			listener.Start();
 			Task.Run(() =>
 			{
-				for (int i = 0; i < 2; i++)
+				for (int i = 0; i < 5; i++)
 				{
 					HttpListenerContext context = listener.GetContext();
 					string body = new StreamReader(context.Request.InputStream).ReadToEnd();
-					byte[] reply = Encoding.UTF8.GetBytes(context.Request.HttpMethod + " " + context.Request.ContentType + " " + context.Request.Headers["X-Test"] + " " + body);
+					byte[] reply = Encoding.UTF8.GetBytes(context.Request.HttpMethod + " " + context.Request.Url.AbsolutePath + " " + context.Request.ContentType + " " + context.Request.Headers["X-Test"] + " " + body);
+					context.Response.ContentLength64 = reply.Length;
 					context.Response.OutputStream.Write(reply, 0, reply.Length);
 					context.Response.Close();
 				}
 			});
 			try
 			{
-				Assert.Equal("GET   ", utility.HttpGet(prefix + "get"));
-				Assert.Equal("POST application/json v {\"a\":1}", utility.HttpPost(prefix + "post", "{\"a\":1}", new Dictionary<string, string> { { "X-Test", "v" } }, "application/json"));
+				// A sized answer left open keeps its connection under Mono: each GET must give it back.
+				for (int i = 1; i <= 4; i++)
+					Assert.Equal("GET /get" + i + "   ", utility.HttpGet(prefix + "get" + i));
+				Assert.Equal("POST /post application/json v {\"a\":1}", utility.HttpPost(prefix + "post", "{\"a\":1}", new Dictionary<string, string> { { "X-Test", "v" } }, "application/json"));
 			}
 			finally
 			{

@@ -61,7 +61,14 @@ namespace DorleRen.Framework.CoreUtility
                 ApplicationContext.HashObjectMap(3);
                 // Any network or HTTP error status surfaces as an exception from the returned
                 // task, unlike Http_Post.
-                return new StreamReader(((HttpWebResponse)((HttpWebRequest)WebRequest.Create(Url)).GetResponse()).GetResponseStream()).ReadToEnd();
+                // The response is closed once read, so its connection serves the next request.
+                using (HttpWebResponse response = (HttpWebResponse)((HttpWebRequest)WebRequest.Create(Url)).GetResponse())
+                {
+                    using (StreamReader streamReader = new StreamReader(response.GetResponseStream()))
+                    {
+                        return streamReader.ReadToEnd();
+                    }
+                }
             });
         }
 
