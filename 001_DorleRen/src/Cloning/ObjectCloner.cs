@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
 using Resources2;
 
@@ -44,21 +45,33 @@ namespace Cloning
         /// </summary>
         public static T CopyFields<T>(T original)
         {
+            return CopyFields(original, new ConditionalWeakTable<object, object>());
+        }
+
+        private static T CopyFields<T>(T original, ConditionalWeakTable<object, object> copies)
+        {
             if (original is string || original.GetType().IsValueType)
             {
                 return original;
             }
 
+            object existing;
+            if (copies.TryGetValue(original, out existing))
+            {
+                return (T)existing;
+            }
+
             var copy = Activator.CreateInstance(original.GetType());
+            copies.Add(original, copy);
             var type = original.GetType();
-            var fields = type.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static);
+            var fields = type.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
             foreach (var field in fields)
             {
                 try
                 {
                     // Any failure is swallowed and that field keeps its constructor value. A null
                     // field throws on GetType inside the recursion, so it lands here too.
-                    field.SetValue(copy, CopyFields(field.GetValue(original)));
+                    field.SetValue(copy, CopyFields(field.GetValue(original), copies));
                 }
                 catch
                 {
