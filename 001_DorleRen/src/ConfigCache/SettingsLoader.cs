@@ -128,7 +128,7 @@ namespace ConfigCache
                 UnindentTrace();
                 System.Diagnostics.Trace.WriteLine("");
                 System.Diagnostics.Trace.Flush();
-                System.Diagnostics.Trace.Close();
+                listener2.Flush();
                 // Removing the listener here keeps later Trace output from reaching a writer that
                 // the finally block is about to close.
                 RemoveTraceListener(System.Diagnostics.Trace.Listeners, listener2);
