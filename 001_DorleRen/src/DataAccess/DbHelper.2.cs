@@ -420,9 +420,19 @@ namespace DataAccess
 
                 IDbCommand dbCommand = dbConnection.CreateCommand();
 
-                PrepareCommand(dbCommand, dbConnection, null, commandType, commandText, cmdParameters);
+                IDataReader dataReader;
+                try
+                {
+                    PrepareCommand(dbCommand, dbConnection, null, commandType, commandText, cmdParameters);
 
-                IDataReader dataReader = dbCommand.ExecuteReader();
+                    // Closing the returned reader also closes the cloned connection.
+                    dataReader = dbCommand.ExecuteReader(CommandBehavior.CloseConnection);
+                }
+                catch
+                {
+                    dbConnection.Close();
+                    throw;
+                }
                 // The parameters are detached right after ExecuteReader. Output parameters of a
                 // reader may not be filled in until the reader is closed.
                 dbCommand.Parameters.Clear();
@@ -473,7 +483,7 @@ namespace DataAccess
             #region Code
             try
             {
-                // The reader returned here runs on a cloned connection outside the transaction.
+                // The reader returned here runs on the transaction's connection within the transaction.
                 return ExecuteTransactionReaderWithParams(transaction, commandType, commandText, null);
             }
             catch { throw; }
@@ -494,18 +504,11 @@ namespace DataAccess
             try
             {
                 IDbConnection connection = transaction.Connection;
-                // The reader runs on a clone of the transaction's connection, and PrepareCommand
-                // below gets no transaction. The command therefore executes outside the caller's
-                // transaction, and the reader holds the clone open until the caller closes it.
-                IDbConnection dbConnection = ConnectionCloner.Clone<IDbConnection>(connection);
+                // The reader runs on the transaction's connection and the command is enlisted in
+                // the caller's transaction. The connection stays open after the reader is closed.
+                IDbCommand dbCommand = connection.CreateCommand();
 
-                dbConnection.ConnectionString = connection.ConnectionString;
-
-                IDbCommand dbCommand = dbConnection.CreateCommand();
-
-                // No transaction is passed here because the command belongs to the cloned
-                // connection, which the caller's transaction is not bound to.
-                PrepareCommand(dbCommand, dbConnection, null, commandType, commandText, cmdParameters);
+                PrepareCommand(dbCommand, connection, transaction, commandType, commandText, cmdParameters);
 
                 IDataReader dataReader = dbCommand.ExecuteReader() as IDataReader;
                 dbCommand.Parameters.Clear();
