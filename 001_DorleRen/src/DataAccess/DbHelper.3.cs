@@ -181,9 +181,18 @@ namespace DataAccess
                 c.ConnectionString = conn.ConnectionString;
 
                 IDbCommand command = c.CreateCommand();
-                PrepareCommand(command, c, null, cmdType, cmdText, cmdParameters);
-
-                IDataReader dr = command.ExecuteReader();
+                IDataReader dr;
+                try
+                {
+                    PrepareCommand(command, c, null, cmdType, cmdText, cmdParameters);
+                    // Disposing the reader closes c as well.
+                    dr = command.ExecuteReader(CommandBehavior.CloseConnection);
+                }
+                catch
+                {
+                    c.Close();
+                    throw;
+                }
                 command.Parameters.Clear();
                 return dr;
             }
@@ -212,16 +221,12 @@ namespace DataAccess
             try
             {
                 IDbConnection conn = trans.Connection;
-                // The reader runs on a fresh connection, not trans.Connection, and PrepareCommand
-                // gets null for the transaction, so this query does not run inside trans and
-                // cannot see its uncommitted changes.
-                IDbConnection c = m2G6puYFs0ToVwXr9u.yZ1VPyCK18af6tnZjN.TfKHW6wQ2<IDbConnection>(conn);
-                c.ConnectionString = conn.ConnectionString;
-
-                IDbCommand command = c.CreateCommand();
-                // Passing trans here would bind the command to a transaction from another
-                // connection; most providers reject that when the command runs.
-                PrepareCommand(command, c, null, cmdType, cmdText, cmdParameters);
+                // The reader runs on trans.Connection and PrepareCommand gets trans, so this
+                // query runs inside trans and sees its uncommitted changes.
+                IDbCommand command = conn.CreateCommand();
+                // Binding the command to trans keeps the query inside the caller's transaction,
+                // and the connection stays open because the caller owns it.
+                PrepareCommand(command, conn, trans, cmdType, cmdText, cmdParameters);
 
                 IDataReader dr = command.ExecuteReader();
                 command.Parameters.Clear();
