@@ -345,7 +345,7 @@ namespace DataAccess
                 idbConnection.ConnectionString = (string)DbHelper.GetConnectionString(connection);
                 System.Data.IDbCommand idbCommand = idbConnection.CreateCommand();
                 DbHelper.ApplyCommandSettingsBoxed(idbCommand, idbConnection, null, commandType, commandText, cmdParameters);
-                System.Data.IDataReader result = idbCommand.ExecuteReader();
+                System.Data.IDataReader result = idbCommand.ExecuteReader(System.Data.CommandBehavior.CloseConnection);
                 // The parameters are detached after ExecuteReader returns, so the same parameter
                 // objects can be reused on another command.
                 DbHelper.ClearParameters(DbHelper.GetCommandParameters(idbCommand));
@@ -394,18 +394,16 @@ namespace DataAccess
         }
 
         /// <summary>
-        /// The command runs on the connection returned by TypeCaster.CF0Rnkux7, which is given the
-        /// transaction connection's string. Nothing here closes either connection.
+        /// The command runs on the transaction's connection and is enlisted in the transaction.
+        /// Nothing here closes that connection; it belongs to the transaction.
         /// </summary>
         public static IDataReader ExecuteReaderInTransactionWithParams(System.Data.IDbTransaction transaction, System.Data.CommandType commandType, string commandText, params System.Data.IDataParameter[] cmdParameters)
         {
             try
             {
                 System.Data.IDbConnection connection = transaction.Connection;
-                System.Data.IDbConnection idbConnection = TypeCaster.CF0Rnkux7<System.Data.IDbConnection>(connection);
-                DbHelper.SetConnectionString(idbConnection, connection.ConnectionString);
-                System.Data.IDbCommand idbCommand = idbConnection.CreateCommand();
-                DbHelper.PrepareCommand(idbCommand, idbConnection, null, commandType, commandText, cmdParameters);
+                System.Data.IDbCommand idbCommand = connection.CreateCommand();
+                DbHelper.PrepareCommand(idbCommand, connection, transaction, commandType, commandText, cmdParameters);
                 System.Data.IDataReader result = idbCommand.ExecuteReader();
                 idbCommand.Parameters.Clear();
                 return result;
