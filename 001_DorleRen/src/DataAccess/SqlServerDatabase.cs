@@ -59,16 +59,22 @@ namespace DataAccess
         }
 
         /// <summary>
-        /// The field is cleared after a successful commit, so later commands run on the plain
-        /// connection again. If Commit throws, the field keeps the failed transaction and the
-        /// connection stays open.
+        /// The field is cleared after a commit attempt, so later commands run on the plain
+        /// connection again. If Commit throws, the field is still cleared but the connection
+        /// stays open.
         /// </summary>
         public override void TransactionCommit()
         {
             if ((this.transaction != null))
             {
-                CommitTransaction(this.transaction);
-                this.transaction = null;
+                try
+                {
+                    CommitTransaction(this.transaction);
+                }
+                finally
+                {
+                    this.transaction = null;
+                }
             }
             // The connection is closed even when no transaction existed, so any call here ends the
             // connection's open state.
