@@ -107,13 +107,16 @@ namespace DatabaseBalancing
                     string connectionString = nodeList.Item(i).Attributes["ConnectionString"].Value.Trim();
                     DatabaseEntry balanceDatabase = new DatabaseEntry();
                     balanceDatabase.Id = id;
-                    // Enable is read but entries are kept either way, so disabled databases still
-                    // take part in selection.
+                    // Only entries marked as enabled are kept, so disabled databases take no part
+                    // in selection.
                     balanceDatabase.Enable = bool.Parse(enable);
                     balanceDatabase.Weight = int.Parse(weight);
                     balanceDatabase.DatabaseType = (DorleRen.Framework.QueryEngine.DatabaseType)Enum.Parse(typeof(DorleRen.Framework.QueryEngine.DatabaseType), databaseType, true);
                     balanceDatabase.ConnectionString = connectionString;
-                    result.Add(balanceDatabase);
+                    if (balanceDatabase.Enable)
+                    {
+                        result.Add(balanceDatabase);
+                    }
                 }
             }
             catch (Exception ex)
