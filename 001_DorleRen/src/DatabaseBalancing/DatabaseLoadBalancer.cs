@@ -80,14 +80,17 @@ namespace DatabaseBalancing
 
                     DatabaseConfig databaseConfig = new DatabaseConfig();
                     databaseConfig.Id = databaseId;
-                    // Bad values make bool.Parse, int.Parse or Enum.Parse throw. Every entry is
-                    // kept whatever its Enable value. The type name is matched ignoring case.
+                    // Bad values make bool.Parse, int.Parse or Enum.Parse throw. Only entries
+                    // whose Enable value is true are kept. The type name is matched ignoring case.
                     databaseConfig.Enable = bool.Parse(enable);
                     databaseConfig.Weight = int.Parse(weight);
                     databaseConfig.DatabaseType = (DatabaseType)Enum.Parse(typeof(DatabaseType), databaseType, true);
                     databaseConfig.ConnectionString = connectionString;
 
-                    databaseList.Add(databaseConfig);
+                    if (databaseConfig.Enable)
+                    {
+                        databaseList.Add(databaseConfig);
+                    }
                 }
             }
             catch (Exception exception)
