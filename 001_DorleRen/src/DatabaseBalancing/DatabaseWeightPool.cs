@@ -93,7 +93,7 @@ namespace DatabaseBalancing {
                     tempEnableDatabase.DatabaseType = (DatabaseType)Enum.Parse(typeof(DatabaseType), databaseType, true);
                     tempEnableDatabase.ConnectionString = connectionString;
 
-                    tempEnableDatabaseList.Add(tempEnableDatabase);
+                    if (tempEnableDatabase.Enable) tempEnableDatabaseList.Add(tempEnableDatabase);
                 }
             }
             catch (Exception exception) {
