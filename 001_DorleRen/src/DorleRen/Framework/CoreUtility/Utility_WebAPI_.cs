@@ -506,12 +506,14 @@ namespace DorleRen.Framework.CoreUtility
 					// written and no error logged.
 					if (CutStartPointX >= GetImageWidth(image))
 					{
+						DisposeImage(image);
 						return;
 					}
 					else
 					{
 						if (CutStartPointY >= GetImageHeight(image))
 						{
+							DisposeImage(image);
 							return;
 						}
 					}
