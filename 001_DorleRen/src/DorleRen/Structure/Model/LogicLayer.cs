@@ -52,9 +52,9 @@ namespace DorleRen.Structure.Model
                 // no instance is produced here.
                 instance = Assembly.Load(assemblyFile).CreateInstance(type.FullName);
 
-                // Hashtable.Add throws when the key is already present, so this step relies on the
-                // lookup above having missed for this type.
-                AtomicReference.Add(type, instance);
+                // Another thread may have stored an instance for this type since the lookup above,
+                // in which case that stored instance is used.
+                lock (AtomicReference) { if (AtomicReference.Contains(type)) { instance = AtomicReference[type]; } else { AtomicReference.Add(type, instance); } }
             }
 
             return instance;
@@ -98,7 +98,7 @@ namespace DorleRen.Structure.Model
 
                         if (returnValue != null)
                         {
-                            AspectModels.Add(typeName, returnValue);
+                            lock (AspectModels) { if (AspectModels.Contains(typeName)) { returnValue = AspectModels[typeName] as AspectModel; } else { AspectModels.Add(typeName, returnValue); } }
 
                             return returnValue;
                         }
