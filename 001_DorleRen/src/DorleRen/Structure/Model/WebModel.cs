@@ -17,10 +17,11 @@ namespace DorleRen.Structure.Model
         }
 
         /// <summary>
-        /// base.OnInit is not called here, so the Init event of this page is never raised.
+        /// base.OnInit is called here, so the Init event of this page is raised.
         /// </summary>
         protected override void OnInit(EventArgs e)
         {
+            base.OnInit(e);
             // Handlers are attached during Init so they are in place before the Load and PreRender
             // events fire.
             this.Load += new EventHandler(Page_Load);
