@@ -2,7 +2,7 @@ using ErrorModel;
 
 namespace ErrorForwarding
 {
-    internal sealed class ErrorForwarder : ErrorHandlerBase
+    internal sealed partial class ErrorForwarder : ErrorHandlerBase
     {
         /// <summary>
         /// A new DefaultErrorHandler is created for each report, so nothing is kept between
