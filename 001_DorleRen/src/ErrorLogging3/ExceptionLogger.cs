@@ -21,13 +21,16 @@ namespace ErrorLogging3
 		public ErrorInfo CreateResult(string strMessage, Exception e)
         {
             // Builds the error record from the exception, appends it to the log file, and returns
-            // it; e must have a non-null TargetSite or this throws.
+            // it; the location fields stay unset when e has no TargetSite.
             ErrorInfo excepDetail = new ErrorInfo();
 			excepDetail.ErrNumber = strMessage + "%";
 			MethodBase methodbase = e.TargetSite;
-			excepDetail.NameSpace = methodbase.ReflectedType.Namespace;
-			excepDetail.ClassName = methodbase.ReflectedType.Name;
-			excepDetail.MethodName = methodbase.Name;
+			if (methodbase != null)
+			{
+				excepDetail.NameSpace = methodbase.ReflectedType.Namespace;
+				excepDetail.ClassName = methodbase.ReflectedType.Name;
+				excepDetail.MethodName = methodbase.Name;
+			}
 			// A wrapping exception whose text starts with this type name is logged by its inner
 			// exception, which must be non-null here.
 			if (e.ToString().StartsWith("Semi.Common.Exceptions.SemiException"))
