@@ -107,39 +107,42 @@ namespace ExceptionReporting
 
             // AppendText creates the trace file if it is missing and otherwise adds to its end, so
             // earlier entries are kept.
-            traceLog = File.AppendText(PathBuilder.GetPath(@"tempErrorTrace.txt"));
-            textWriterTrace = new TextWriterTraceListener(traceLog);
-
-            try
+            lock (Trace.Listeners)
             {
-                // The listener is registered only for this entry and removed afterwards, so later
-                // Trace output does not go to this file.
-                Trace.Listeners.Add(textWriterTrace);
-                Trace.WriteLine("==" + DateTime.Now.ToString() + "==");
-                Trace.Indent();
+                traceLog = File.AppendText(PathBuilder.GetPath(@"tempErrorTrace.txt"));
+                textWriterTrace = new TextWriterTraceListener(traceLog);
 
-                Trace.WriteLine(e.ErrNumber, "Error Number");
-                Trace.WriteLine(e.NameSpace, "NameSpace");
-                Trace.WriteLine(e.ClassName, "ClassName");
-                Trace.WriteLine(e.MethodName, "MethodName");
-                Trace.WriteLine(e.ErrSource, "Error Source");
-                Trace.WriteLine(e.ErrDescription, "Error Message");
-                // Adding a line break to the category puts the detail text on the line below its
-                // label.
-                Trace.WriteLine(e.ErrDetail, "Error Detail" + "\r\n");
-                Trace.Unindent();
-                Trace.WriteLine("");
+                try
+                {
+                    // The listener is registered only for this entry and removed afterwards, so later
+                    // Trace output does not go to this file.
+                    Trace.Listeners.Add(textWriterTrace);
+                    Trace.WriteLine("==" + DateTime.Now.ToString() + "==");
+                    Trace.Indent();
 
-                // Flush before removing the listener so the whole entry reaches the file.
-                Trace.Flush();
-                Trace.Close();
-                Trace.Listeners.Remove(textWriterTrace);
-            }
-            finally
-            {
-                // Runs even when a trace write throws, so the file handle is always released.
-                textWriterTrace.Close();
-                traceLog.Close();
+                    Trace.WriteLine(e.ErrNumber, "Error Number");
+                    Trace.WriteLine(e.NameSpace, "NameSpace");
+                    Trace.WriteLine(e.ClassName, "ClassName");
+                    Trace.WriteLine(e.MethodName, "MethodName");
+                    Trace.WriteLine(e.ErrSource, "Error Source");
+                    Trace.WriteLine(e.ErrDescription, "Error Message");
+                    // Adding a line break to the category puts the detail text on the line below its
+                    // label.
+                    Trace.WriteLine(e.ErrDetail, "Error Detail" + "\r\n");
+                    Trace.Unindent();
+                    Trace.WriteLine("");
+
+                    // Flush before removing the listener so the whole entry reaches the file.
+                    Trace.Flush();
+                    textWriterTrace.Flush();
+                    Trace.Listeners.Remove(textWriterTrace);
+                }
+                finally
+                {
+                    // Runs even when a trace write throws, so the file handle is always released.
+                    textWriterTrace.Close();
+                    traceLog.Close();
+                }
             }
 
             return e;
