@@ -179,50 +179,53 @@ namespace hatKbJy01fsNsmgNM36 {
                 objQFW.ErrDescription = objException.Message;
                 objQFW.ErrDetail = (objException).ToString();
             }
-            // AppendText creates the log file if it is missing and always writes at its end, so
-            // earlier entries are kept.
-            fileWriteStream = File.AppendText(
-            sZ9cROQxgeHRNTk0l1.yhMShDhLmCNPH9TGMs.QANs0hMSh(KoMiBlerNp2u7MowlYG.geZlXMyzdyB9lgAmPq0.AQfIB4BFsq(0)));
-            traceWriter = new TextWriterTraceListener(fileWriteStream);
-            try
+            lock (Trace.Listeners)
             {
-                // The listener is added to the process-wide Trace.Listeners, so every other
-                // listener registered at that moment receives these lines too.
-                Trace.Listeners.Add(traceWriter);
-                // The timestamp is written between two copies of the same looked-up string so each
-                // entry starts with a separator line.
-                Trace.WriteLine(KoMiBlerNp2u7MowlYG.geZlXMyzdyB9lgAmPq0.AQfIB4BFsq(168) + (System.DateTime.Now).ToString() + KoMiBlerNp2u7MowlYG.geZlXMyzdyB9lgAmPq0.AQfIB4BFsq(168));
-                // Indent is matched by Unindent below; if a write throws in between, the shared
-                // indent level stays raised for later trace output.
-                Trace.Indent();
-                Trace.WriteLine(objQFW.ErrNumber, KoMiBlerNp2u7MowlYG.geZlXMyzdyB9lgAmPq0.AQfIB4BFsq(14412));
-                Trace.WriteLine(
-                objQFW.NameSpace,
-                KoMiBlerNp2u7MowlYG.geZlXMyzdyB9lgAmPq0.AQfIB4BFsq(14438));
-                Trace.WriteLine(
-                objQFW.ClassName,
-                KoMiBlerNp2u7MowlYG.geZlXMyzdyB9lgAmPq0.AQfIB4BFsq(14464));
-                Trace.WriteLine(objQFW.MethodName, KoMiBlerNp2u7MowlYG.geZlXMyzdyB9lgAmPq0.AQfIB4BFsq(14490));
-                Trace.WriteLine(objQFW.ErrSource, KoMiBlerNp2u7MowlYG.geZlXMyzdyB9lgAmPq0.AQfIB4BFsq(14516));
-                Trace.WriteLine(
-                objQFW.ErrDescription, KoMiBlerNp2u7MowlYG.geZlXMyzdyB9lgAmPq0.AQfIB4BFsq(14542));
-                Trace.WriteLine(objQFW.ErrDetail, KoMiBlerNp2u7MowlYG.geZlXMyzdyB9lgAmPq0.AQfIB4BFsq(14576));
-                Trace.Unindent();
-                // The empty line separates entries in the file; Flush pushes the buffered text to
-                // the stream before it is closed.
-                Trace.WriteLine("");Trace.Flush();
-                Trace.Close();
-                // Removing the listener keeps later Trace calls elsewhere from writing to a closed
-                // stream. If a write above throws, this line is skipped and the listener stays in
-                // the shared collection.
-                Trace.Listeners.Remove(traceWriter);
-            }
-            finally
-            {
-                // Closing the listener and then the writer runs even when a write fails, so the
-                // file handle is released; closing twice is harmless for these types.
-                CloseListener(traceWriter);
-                CloseWriter(fileWriteStream);
+                // AppendText creates the log file if it is missing and always writes at its end, so
+                // earlier entries are kept.
+                fileWriteStream = File.AppendText(
+                sZ9cROQxgeHRNTk0l1.yhMShDhLmCNPH9TGMs.QANs0hMSh(KoMiBlerNp2u7MowlYG.geZlXMyzdyB9lgAmPq0.AQfIB4BFsq(0)));
+                traceWriter = new TextWriterTraceListener(fileWriteStream);
+                try
+                {
+                    // The listener is added to the process-wide Trace.Listeners, so every other
+                    // listener registered at that moment receives these lines too.
+                    Trace.Listeners.Add(traceWriter);
+                    // The timestamp is written between two copies of the same looked-up string so each
+                    // entry starts with a separator line.
+                    Trace.WriteLine(KoMiBlerNp2u7MowlYG.geZlXMyzdyB9lgAmPq0.AQfIB4BFsq(168) + (System.DateTime.Now).ToString() + KoMiBlerNp2u7MowlYG.geZlXMyzdyB9lgAmPq0.AQfIB4BFsq(168));
+                    // Indent is matched by Unindent below; if a write throws in between, the shared
+                    // indent level stays raised for later trace output.
+                    Trace.Indent();
+                    Trace.WriteLine(objQFW.ErrNumber, KoMiBlerNp2u7MowlYG.geZlXMyzdyB9lgAmPq0.AQfIB4BFsq(14412));
+                    Trace.WriteLine(
+                    objQFW.NameSpace,
+                    KoMiBlerNp2u7MowlYG.geZlXMyzdyB9lgAmPq0.AQfIB4BFsq(14438));
+                    Trace.WriteLine(
+                    objQFW.ClassName,
+                    KoMiBlerNp2u7MowlYG.geZlXMyzdyB9lgAmPq0.AQfIB4BFsq(14464));
+                    Trace.WriteLine(objQFW.MethodName, KoMiBlerNp2u7MowlYG.geZlXMyzdyB9lgAmPq0.AQfIB4BFsq(14490));
+                    Trace.WriteLine(objQFW.ErrSource, KoMiBlerNp2u7MowlYG.geZlXMyzdyB9lgAmPq0.AQfIB4BFsq(14516));
+                    Trace.WriteLine(
+                    objQFW.ErrDescription, KoMiBlerNp2u7MowlYG.geZlXMyzdyB9lgAmPq0.AQfIB4BFsq(14542));
+                    Trace.WriteLine(objQFW.ErrDetail, KoMiBlerNp2u7MowlYG.geZlXMyzdyB9lgAmPq0.AQfIB4BFsq(14576));
+                    Trace.Unindent();
+                    // The empty line separates entries in the file; Flush pushes the buffered text to
+                    // the stream before it is closed.
+                    Trace.WriteLine("");Trace.Flush();
+                    traceWriter.Flush();
+                    // Removing the listener keeps later Trace calls elsewhere from writing to a closed
+                    // stream. If a write above throws, this line is skipped and the listener stays in
+                    // the shared collection.
+                    Trace.Listeners.Remove(traceWriter);
+                }
+                finally
+                {
+                    // Closing the listener and then the writer runs even when a write fails, so the
+                    // file handle is released; closing twice is harmless for these types.
+                    CloseListener(traceWriter);
+                    CloseWriter(fileWriteStream);
+                }
             }
             return objQFW; 
         }
