@@ -44,34 +44,39 @@ namespace ErrorTraceLogging
             StreamWriter swerroltxt = null;
             string _fileNameOl;
             _fileNameOl = PathUtilities.ConfigLoader.ResolveFilePath(Resources.ResourceStrings.qx67IuhTRW(0));
-            swerroltxt = File.AppendText(_fileNameOl);
-            TextWriterTraceListener etlErrors = new System.Diagnostics.TextWriterTraceListener(swerroltxt);
-            try
+            // Entries are written under the lock that Error takes, so no other entry reaches this
+            // file or these listeners meanwhile.
+            lock (System.Diagnostics.Trace.Listeners)
             {
-                // The listener is added to the shared Trace listeners, so every listener
-                // registered at this moment also receives these lines.
-                System.Diagnostics.Trace.Listeners.Add(etlErrors);
-                System.Diagnostics.Trace.WriteLine("\r\n" + System.DateTime.Now.ToString() + "\r\n");
-                System.Diagnostics.Trace.Indent();
-                // The second argument is the category, written before the value on the same line.
-                System.Diagnostics.Trace.WriteLine(er.ErrNumber, "Error No. :");
-                System.Diagnostics.Trace.WriteLine(er.NameSpace, "Name Space :");
-                System.Diagnostics.Trace.WriteLine(er.ClassName, "Class Name:");
-                System.Diagnostics.Trace.WriteLine(er.MethodName, "Method Name :");
-                System.Diagnostics.Trace.WriteLine(er.ErrSource, "Error Source :");
-                System.Diagnostics.Trace.WriteLine(er.ErrDescription, "Error Description :");
-                System.Diagnostics.Trace.WriteLine(er.ErrDetail, "Error Detail :");
-                System.Diagnostics.Trace.Unindent();
-                System.Diagnostics.Trace.WriteLine("");
-                System.Diagnostics.Trace.Flush();
-                System.Diagnostics.Trace.Close();
-                System.Diagnostics.Trace.Listeners.Remove(etlErrors);
-            }
-            finally
-            {
-                // Runs even when tracing throws, so the appended file is released.
-                etlErrors.Close();
-                swerroltxt.Close();
+                swerroltxt = File.AppendText(_fileNameOl);
+                TextWriterTraceListener etlErrors = new System.Diagnostics.TextWriterTraceListener(swerroltxt);
+                try
+                {
+                    // The listener is added to the shared Trace listeners, so every listener
+                    // registered at this moment also receives these lines.
+                    System.Diagnostics.Trace.Listeners.Add(etlErrors);
+                    System.Diagnostics.Trace.WriteLine("\r\n" + System.DateTime.Now.ToString() + "\r\n");
+                    System.Diagnostics.Trace.Indent();
+                    // The second argument is the category, written before the value on the same line.
+                    System.Diagnostics.Trace.WriteLine(er.ErrNumber, "Error No. :");
+                    System.Diagnostics.Trace.WriteLine(er.NameSpace, "Name Space :");
+                    System.Diagnostics.Trace.WriteLine(er.ClassName, "Class Name:");
+                    System.Diagnostics.Trace.WriteLine(er.MethodName, "Method Name :");
+                    System.Diagnostics.Trace.WriteLine(er.ErrSource, "Error Source :");
+                    System.Diagnostics.Trace.WriteLine(er.ErrDescription, "Error Description :");
+                    System.Diagnostics.Trace.WriteLine(er.ErrDetail, "Error Detail :");
+                    System.Diagnostics.Trace.Unindent();
+                    System.Diagnostics.Trace.WriteLine("");
+                    System.Diagnostics.Trace.Flush();
+                    etlErrors.Flush();
+                    System.Diagnostics.Trace.Listeners.Remove(etlErrors);
+                }
+                finally
+                {
+                    // Runs even when tracing throws, so the appended file is released.
+                    etlErrors.Close();
+                    swerroltxt.Close();
+                }
             }
             return er;
         }
