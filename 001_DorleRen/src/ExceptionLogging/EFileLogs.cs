@@ -62,9 +62,9 @@ namespace ExceptionLogging
                 Trace.Unindent();
                 Trace.WriteLine("");
                 Trace.Flush();
-                // Trace.Close closes every registered listener, not only the file listener added
-                // here.
-                Trace.Close();
+                // Only the file listener added here is flushed; other registered listeners stay
+                // open.
+                listener.Flush();
                 Trace.Listeners.Remove(listener);
             }
             finally
