@@ -72,8 +72,8 @@ namespace ExceptionLogging
                 // Flush before Close so buffered text reaches the file while the listener is still
                 // attached.
                 System.Diagnostics.Trace.Flush();
-                // Trace.Close closes every registered listener, not only the one added here.
-                CloseTrace();
+                // Only the listener added here is closed; other registered listeners stay open.
+                CloseTraceListener(listener);
                 // Removal happens only after a successful write; if any trace call throws, the
                 // finally block still closes the listener and writer, but the listener stays in
                 // the global collection.
