@@ -70,8 +70,8 @@ namespace ExceptionLogging2
                 System.Diagnostics.Trace.WriteLine("");
 
                 System.Diagnostics.Trace.Flush();
-                // Trace.Close also closes every other registered listener, not only this one.
-                System.Diagnostics.Trace.Close();
+                // Only this listener is flushed here; other registered listeners stay open.
+                listener.Flush();
                 // Removing the listener stops later Trace output from going to the writer closed
                 // below.
                 System.Diagnostics.Trace.Listeners.Remove(listener);
