@@ -78,9 +78,8 @@ namespace ExceptionLogging2
                 // Flush is done before the listener is removed, so the buffered text reaches the
                 // file before this listener stops receiving output.
                 FlushTrace();
-                // Trace.Close flushes and closes every registered listener, not only the one added
-                // here.
-                Trace.Close();
+                // Only the listener added here is flushed; other registered listeners stay open.
+                textWriterTraceListener.Flush();
                 // If an earlier step throws, this removal is skipped and the closed listener stays
                 // registered, while the finally block still closes it and the writer.
                 Trace.Listeners.Remove(textWriterTraceListener);
