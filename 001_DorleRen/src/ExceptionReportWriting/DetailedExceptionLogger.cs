@@ -62,8 +62,8 @@ namespace ExceptionReportWriting
                 Trace.Unindent();
                 Trace.WriteLine("");
                 Trace.Flush();
-                // Closes all trace listeners, including any registered elsewhere.
-                Trace.Close();
+                // Only the listener added above is flushed; other registered listeners stay open.
+                t.Flush();
                 Trace.Listeners.Remove(t);
             }
             finally
