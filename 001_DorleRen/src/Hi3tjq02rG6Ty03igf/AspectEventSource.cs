@@ -48,10 +48,12 @@ namespace Hi3tjq02rG6Ty03igf {
             } while (current != original);
         }
         internal void OnAspectRaised(DorleRen.Structure.Model.Aspect.AspectEventArgs e) {
-            aspectRaised(this, e);
+            AspectEventHandler handler = aspectRaised;
+            if (handler != null) handler(this, e);
         }
         internal void OnAspectChanged(DorleRen.Structure.Model.Aspect.AspectEventArgs e) {
-            aspectChanged(this, e);
+            AspectEventHandler handler = aspectChanged;
+            if (handler != null) handler(this, e);
         }
         internal ArrayList SelectAttributeValues(string mapping, string filter) {
             ArrayList result = new ArrayList();
