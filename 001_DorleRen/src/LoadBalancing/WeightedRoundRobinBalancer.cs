@@ -19,23 +19,26 @@ namespace LoadBalancing
             RegisterInstance(this);
             group = e;
 
-            object syncRoot;
-            if (!Locks.TryGetValue(e.Id, out syncRoot))
+            lock (Locks)
             {
-                Locks.Add(e.Id, new object());
-            }
+                object syncRoot;
+                if (!Locks.TryGetValue(e.Id, out syncRoot))
+                {
+                    Locks.Add(e.Id, new object());
+                }
 
-            int index;
-            if (!CurrentIndexes.TryGetValue(e.Id, out index))
-            {
-                // Starting at -1 makes the first call land on index 0 and set the threshold.
-                CurrentIndexes.Add(e.Id, -1);
-            }
+                int index;
+                if (!CurrentIndexes.TryGetValue(e.Id, out index))
+                {
+                    // Starting at -1 makes the first call land on index 0 and set the threshold.
+                    CurrentIndexes.Add(e.Id, -1);
+                }
 
-            int weight;
-            if (!CurrentWeights.TryGetValue(e.Id, out weight))
-            {
-                CurrentWeights.Add(e.Id, 0);
+                int weight;
+                if (!CurrentWeights.TryGetValue(e.Id, out weight))
+                {
+                    CurrentWeights.Add(e.Id, 0);
+                }
             }
         }
 
@@ -45,6 +48,8 @@ namespace LoadBalancing
             WeightedService service;
             // The rotation state is static and keyed by group id, so one lock per group keeps
             // balancers sharing a group in one sequence.
+            // The shared dictionaries are also guarded by the lock on Locks while groups are added.
+            lock (Locks)
             lock (Locks[group.Id])
             {
                 service = SelectNext();
