@@ -89,16 +89,22 @@ namespace OleDbProvider
         {
             // Commit runs before the connection is closed, because closing first would end the
             // transaction without committing it. With no active transaction this step is skipped.
-            if (this.transaction != null)
-                this.transaction.Commit();
-            // The connection is closed even when no transaction was active, so calling commit at
-            // any time leaves the connection closed.
-            if (this.connection.State != ConnectionState.Closed)
-                this.connection.Close();
-            // The field is cleared after commit and close, so a later TransactionBegin can start a
-            // new transaction. If Commit or Close throws, this line is not reached and the field
-            // keeps the old transaction.
-            this.transaction = null;
+            try
+            {
+                if (this.transaction != null)
+                    this.transaction.Commit();
+            }
+            finally
+            {
+                // The connection is closed even when no transaction was active, so calling commit at
+                // any time leaves the connection closed.
+                if (this.connection.State != ConnectionState.Closed)
+                    this.connection.Close();
+                // The field is cleared after commit and close, so a later TransactionBegin can start a
+                // new transaction. If Commit throws, the connection is still closed and the field
+                // still cleared before the exception propagates.
+                this.transaction = null;
+            }
         }
         /// <summary>
         /// Rollsback the Transacted commands to the database
@@ -108,15 +114,21 @@ namespace OleDbProvider
         {
             // Rollback runs before the connection is closed, for the same reason as in
             // TransactionCommit. With no active transaction only the close below happens.
-            if (this.transaction != null)
-                this.transaction.Rollback();
-            // The connection is closed whether or not a transaction was active.
-            if (this.connection.State != ConnectionState.Closed)
-                this.connection.Close();
-            // The field is cleared so the next TransactionBegin does not report a transaction in
-            // progress. If Rollback or Close throws, this line is not reached and the field keeps
-            // the old transaction.
-            this.transaction = null;
+            try
+            {
+                if (this.transaction != null)
+                    this.transaction.Rollback();
+            }
+            finally
+            {
+                // The connection is closed whether or not a transaction was active.
+                if (this.connection.State != ConnectionState.Closed)
+                    this.connection.Close();
+                // The field is cleared so the next TransactionBegin does not report a transaction in
+                // progress. If Rollback throws, the connection is still closed and the field still
+                // cleared before the exception propagates.
+                this.transaction = null;
+            }
         }
         #endregion
         #region SqlCommand Methods
