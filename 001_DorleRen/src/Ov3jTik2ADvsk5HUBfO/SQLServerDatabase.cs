@@ -65,15 +65,20 @@ namespace Ov3jTik2ADvsk5HUBfO
         /// </summary>
         public override void TransactionCommit()
         {   
-            if (m_Transaction != null)
-                m_Transaction.Commit();
+            try
+            {
+                if (m_Transaction != null)
+                    m_Transaction.Commit();
+            }
+            finally
+            {
+                ConnectionState State = m_Connection.State;
+                if (!State.Equals(ConnectionState.Closed))
+                    m_Connection.Close();
 
-            ConnectionState State = m_Connection.State;
-            if (!State.Equals(ConnectionState.Closed))
-                m_Connection.Close();
-
-            // Cleared only after Commit returns, so a Commit that throws leaves the field set.
-            m_Transaction = null;
+                // Cleared even when Commit throws, so the next begin starts a new transaction.
+                m_Transaction = null;
+            }
 		}
 
 
