@@ -82,11 +82,21 @@ namespace PostgreSqlData
         {
             if (transaction != null)
             {
-                transaction.Commit();
-                // Clearing the field sends every later call on this instance back to the plain
-                // connection path. The next begin then starts a new transaction instead of reusing
-                // a finished one.
-                transaction = null;
+                try
+                {
+                    transaction.Commit();
+                }
+                finally
+                {
+                    // Clearing the field sends every later call on this instance back to the plain
+                    // connection path. The next begin then starts a new transaction instead of reusing
+                    // a finished one.
+                    transaction = null;
+                    if (connection.State != ConnectionState.Closed)
+                    {
+                        connection.Close();
+                    }
+                }
             }
 
             // The connection is closed even when no transaction was open. Commit therefore also
