@@ -64,13 +64,16 @@ namespace ServiceConfig
                     string address = xmlNodes.Item(i).Attributes["address"].Value.Trim();
                     ServiceEndpoint si = new ServiceEndpoint();
                     si.Id = id;
-                    // Disabled entries are still added, so they stay in the rotation with their
-                    // weights.
+                    // Only enabled entries are added, so disabled ones stay out of the rotation
+                    // and their weights do not count.
                     si.Enable = bool.Parse(enable);
                     si.Weight = int.Parse(weight);
                     si.BindType = bindType;
                     si.Address = address;
-                    serviceList.Add(si);
+                    if (si.Enable)
+                    {
+                        serviceList.Add(si);
+                    }
                 }
                
             }
@@ -81,7 +84,7 @@ namespace ServiceConfig
                 throw new Exception(ex.Message,ex);
             }
 
-            // Reached only when the group exists but has no application children.
+            // Reached only when the group exists but has no enabled application children.
             if (serviceList.Count == 0) {
                 throw new Exception(string.Format("集群应用“{0}”不存在，请配置后再进行操作！", this.id));
             }
