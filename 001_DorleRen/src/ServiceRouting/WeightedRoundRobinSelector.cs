@@ -13,32 +13,42 @@ namespace ServiceRouting
         public WeightedRoundRobinSelector(ServiceGroup group)
         {
             this.serviceGroup = group;
-            // The static maps are filled here without the lock; only calls through SelectService
-            // are serialized per group.
-            if (!WeightedRoundRobinSelector.lockObjects.ContainsKey(group.Id))
+            // The static maps are filled here under the shared map lock, which also guards every
+            // map access made through SelectService.
+            lock (WeightedRoundRobinSelector.mapLock)
             {
-                WeightedRoundRobinSelector.lockObjects.Add(group.Id, new object());
+                if (!WeightedRoundRobinSelector.lockObjects.ContainsKey(group.Id))
+                {
+                    WeightedRoundRobinSelector.lockObjects.Add(group.Id, new object());
+                }
+                if (!WeightedRoundRobinSelector.currentIndexes.ContainsKey(group.Id))
+                {
+                    WeightedRoundRobinSelector.currentIndexes.Add(group.Id, -1);
+                }
+                if (WeightedRoundRobinSelector.currentWeights.ContainsKey(group.Id))
+                {
+                    return;
+                }
+                WeightedRoundRobinSelector.currentWeights.Add(group.Id, 0);
             }
-            if (!WeightedRoundRobinSelector.currentIndexes.ContainsKey(group.Id))
-            {
-                WeightedRoundRobinSelector.currentIndexes.Add(group.Id, -1);
-            }
-            if (WeightedRoundRobinSelector.currentWeights.ContainsKey(group.Id))
-            {
-                return;
-            }
-            WeightedRoundRobinSelector.currentWeights.Add(group.Id, 0);
         }
 
         public ServiceEndpoint SelectService()
         {
-            object obj = WeightedRoundRobinSelector.lockObjects[this.serviceGroup.Id];
+            object obj;
+            lock (WeightedRoundRobinSelector.mapLock)
+            {
+                obj = WeightedRoundRobinSelector.lockObjects[this.serviceGroup.Id];
+            }
             ServiceEndpoint result;
             lock (obj)
             {
-                // A null result means the maximum weight is zero, so the first enabled endpoint is
-                // used instead.
-                result = this.GetNextService() ?? this.serviceGroup.EnableServiceList[0];
+                lock (WeightedRoundRobinSelector.mapLock)
+                {
+                    // A null result means the maximum weight is zero, so the first enabled endpoint is
+                    // used instead.
+                    result = this.GetNextService() ?? this.serviceGroup.EnableServiceList[0];
+                }
             }
             return result;
         }
@@ -76,6 +86,8 @@ namespace ServiceRouting
         }
 
         private ServiceGroup serviceGroup;
+
+        private static readonly object mapLock = new object();
 
         private static Dictionary<string, object> lockObjects = new Dictionary<string, object>();
 
