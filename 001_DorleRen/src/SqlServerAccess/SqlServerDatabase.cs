@@ -70,12 +70,18 @@ namespace SqlServerAccess
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void TransactionCommit()
     {
-      // The field is cleared only after Commit returns. If Commit throws, the transaction stays
-      // referenced, and the following connection Close does not run.
+      // The field is cleared whether or not Commit succeeds. If Commit throws, the following
+      // connection Close does not run.
       if (this.transaction != null)
       {
-        CommitTransaction(this.transaction);
-        this.transaction = null;
+        try
+        {
+          CommitTransaction(this.transaction);
+        }
+        finally
+        {
+          this.transaction = null;
+        }
       }
       // The connection is closed after every commit, even when no transaction was open. The next
       // TransactionBegin reopens it.
