@@ -24,28 +24,31 @@ namespace UWgToyy8whIdKOBAXd0
             object existingLock;
             // Only a group's first instance adds its entries; later instances leave an existing
             // rotation untouched.
-            if (!locks.TryGetValue(e.Id, out existingLock))
+            lock (locks)
             {
-                locks.Add(e.Id, new object());
-            }
+                if (!locks.TryGetValue(e.Id, out existingLock))
+                {
+                    locks.Add(e.Id, new object());
+                }
 
-            int existingIndex;
-            if (!currentIndexes.TryGetValue(e.Id, out existingIndex))
-            {
-                currentIndexes.Add(e.Id, -1);
-            }
+                int existingIndex;
+                if (!currentIndexes.TryGetValue(e.Id, out existingIndex))
+                {
+                    currentIndexes.Add(e.Id, -1);
+                }
 
-            int existingWeight;
-            if (!currentWeights.TryGetValue(e.Id, out existingWeight))
-            {
-                currentWeights.Add(e.Id, 0);
+                int existingWeight;
+                if (!currentWeights.TryGetValue(e.Id, out existingWeight))
+                {
+                    currentWeights.Add(e.Id, 0);
+                }
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public Endpoint NextEndpoint()
         {
-            object sync = locks[group.Id];
+            object sync = locks;
             Endpoint result;
 
             lock (sync)
