@@ -78,20 +78,26 @@ namespace owKeH0XlMYCyU96lpf
 
         public override void TransactionCommit()
         {
-            if (this.transaction != null)
+            try
             {
-                CommitTransaction(transaction);
+                if (this.transaction != null)
+                {
+                    CommitTransaction(transaction);
+                }
+            }
+            finally
+            {
                 // Clearing the field sends later calls back to the bare connection; leaving it set
                 // would route commands to a finished transaction.
                 this.transaction = null;
-            }
 
-            // The connection is closed even when no transaction was open, so a Commit with nothing
-            // pending still closes a connection opened elsewhere.
-            System.Data.ConnectionState state = GetConnectionState(this.connection);
-            if (!state.Equals(ConnectionState.Closed))
-            {
-                CloseConnection(this.connection);
+                // The connection is closed even when no transaction was open, so a Commit with nothing
+                // pending still closes a connection opened elsewhere.
+                System.Data.ConnectionState state = GetConnectionState(this.connection);
+                if (!state.Equals(ConnectionState.Closed))
+                {
+                    CloseConnection(this.connection);
+                }
             }
         }
 
