@@ -335,9 +335,9 @@ namespace sRS6T5uqRrjMMti15a
         public static IDataReader ExecuteReaderWithParameters(IDbConnection conn, CommandType cmdType, string cmdText, params IDataParameter[] cmdParameters)
         {
             IDataReader dr = null;
+            IDbConnection closeCn = null;
             try
             {
-                IDbConnection closeCn;
 
                 ////////////////////////////////////////////////////////////////////////////////////////////////////////////
                 //we create a new conn here and throw the old one then do close.
@@ -353,7 +353,7 @@ namespace sRS6T5uqRrjMMti15a
                 // closeCn and not on the caller's connection.
                 PrepareCommand(cmd, closeCn, null, cmdType, cmdText, cmdParameters);
 
-                dr = cmd.ExecuteReader();
+                dr = cmd.ExecuteReader(CommandBehavior.CloseConnection);
                 // Parameters are cleared as soon as the reader is returned by ExecuteReader.
                 // Output parameter values should therefore be read from the parameter objects the
                 // caller passed in, not from cmd.
@@ -382,10 +382,12 @@ namespace sRS6T5uqRrjMMti15a
             finally
             {
                 // Only the caller's connection is closed here, and only when it is not already
-                // closed. The reader was opened on closeCn, which stays open so the returned
-                // reader can still be read after this method returns.
+                // closed. The reader was opened on closeCn, which stays open until the returned
+                // reader is closed, and is closed here when no reader was returned.
                 if (!conn.State.Equals(ConnectionState.Closed))
                     conn.Close();
+                if (dr == null && closeCn != null)
+                    closeCn.Close();
             }
 
             return dr;
@@ -409,19 +411,9 @@ namespace sRS6T5uqRrjMMti15a
             try
             {
                 IDbConnection conn = trans.Connection;
-                IDbConnection closeCn;
-                ////////////////////////////////////////////////////////////////////////////////////////////////////////////
-                //we create a new conn here and throw the old one then do close.
-                //so it wont effect outside if we close in DBHelper.
-                ////////////////////////////////////////////////////////////////////////////////////////////////////////////
-                closeCn = ConnectionAccessor.hGaPefTrZ<IDbConnection>(conn);
-                // The connection string is copied from the transaction's connection. The new
-                // connection has no transaction on it.
-                closeCn.ConnectionString = conn.ConnectionString;
-                IDbCommand cmd = closeCn.CreateCommand();
-                // The transaction is passed as null. This command is bound only to closeCn and
-                // does not run inside trans.
-                PrepareCommand(cmd, closeCn, null, cmdType, cmdText, cmdParameters);
+                IDbCommand cmd = conn.CreateCommand();
+                // The command is bound to the transaction's connection and runs inside trans.
+                PrepareCommand(cmd, conn, trans, cmdType, cmdText, cmdParameters);
 
                 dr = cmd.ExecuteReader();
                 cmd.Parameters.Clear();
