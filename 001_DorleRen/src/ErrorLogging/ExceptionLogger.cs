@@ -88,9 +88,8 @@ namespace ErrorLogging
 				Trace.Unindent();
 				Trace.WriteLine("");
 				Trace.Flush();
-				// Close flushes and closes every listener in the shared collection, not just this
-				// one.
-				Trace.Close();
+				// Only this listener is flushed; the others in the shared collection stay open.
+				log.Flush();
 				Trace.Listeners.Remove(log);
 			}
 			finally

@@ -15,16 +15,19 @@ namespace ErrorLogging2
     {
         /// <summary>
         /// Builds the error record from the caught exception, appends it to the log file and
-        /// returns it. The exception must have a TargetSite, or reading its type throws.
+        /// returns it. Without a TargetSite the namespace, class and method stay unset.
         /// </summary>
         public ErrorReporting.ErrorInfo CreateResult(string e, Exception i)
         {
             ErrorReporting.ErrorInfo o = new ErrorReporting.ErrorInfo();
             o.ErrNumber = e + Resources.ResourceStrings.qx67IuhTRW(16134);
             MethodBase p = (MethodBase)i.TargetSite;
-            o.NameSpace = p.ReflectedType.Namespace;
-            o.ClassName = ((MemberInfo)p.ReflectedType).Name;
-            o.MethodName = ((MemberInfo)p).Name;
+            if (p != null)
+            {
+                o.NameSpace = p.ReflectedType.Namespace;
+                o.ClassName = ((MemberInfo)p.ReflectedType).Name;
+                o.MethodName = ((MemberInfo)p).Name;
+            }
 
             // When the text of the exception starts with this prefix, the record describes the
             // inner exception instead, so InnerException must not be null here.
@@ -74,7 +77,7 @@ namespace ErrorLogging2
                 Trace.Unindent();
                 Trace.WriteLine("");
                 Trace.Flush();
-                Trace.Close();
+                twtl.Flush();
 
                 // This removal is skipped when a write throws, but the finally block still closes
                 // the writer.

@@ -71,8 +71,8 @@ namespace ErrorLogging3
                 Trace.Unindent();
 				Trace.WriteLine("");
 				Trace.Flush();
-                // Trace.Close flushes and closes all registered listeners, not only this log file.
-                Trace.Close();
+                // Only this log file's listener is flushed; other registered listeners stay open.
+                logFile.Flush();
                 Trace.Listeners.Remove(logFile);
             }
             finally

@@ -60,7 +60,7 @@ namespace ErrorLogging4
                 Trace.Unindent();
                 Trace.WriteLine("");
                 Trace.Flush();
-                Trace.Close();
+                tw.Flush();
                 // Removing the listener keeps later Trace output from going to a writer that is
                 // closed just below.
                 Trace.Listeners.Remove(tw);

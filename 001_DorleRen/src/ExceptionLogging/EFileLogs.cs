@@ -19,9 +19,13 @@ namespace ExceptionLogging
             ErrorInfo result = new ErrorInfo();
             result.ErrNumber = e + ResourceStrings.qx67IuhTRW(16330);
             MethodBase method = i.TargetSite;
-            result.NameSpace = method.ReflectedType.Namespace;
-            result.ClassName = method.ReflectedType.Name;
-            result.MethodName = method.Name;
+            // An exception that was never thrown has no TargetSite; its location stays unset.
+            if (method != null)
+            {
+                result.NameSpace = method.ReflectedType.Namespace;
+                result.ClassName = method.ReflectedType.Name;
+                result.MethodName = method.Name;
+            }
             // When the exception text starts with this prefix, the source, message and detail come
             // from the inner exception instead of the outer one.
             if (!i.ToString().StartsWith(ResourceStrings.qx67IuhTRW(15570)))

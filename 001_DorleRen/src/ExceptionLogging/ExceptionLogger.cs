@@ -17,12 +17,15 @@ namespace ExceptionLogging
             System.Diagnostics.TextWriterTraceListener listener;
             info = new ErrorReporting.ErrorInfo();
             info.ErrNumber = errorNumber + Resources.ResourceStrings.qx67IuhTRW(15838);
-            // TargetSite is null when the exception was never thrown or its frame is gone, so the
-            // ReflectedType reads below need a thrown exception.
+            // TargetSite is null when the exception was never thrown or its frame is gone; the
+            // location fields then stay unset.
             method = exception.TargetSite;
-            info.NameSpace = method.ReflectedType.Namespace;
-            info.ClassName = method.ReflectedType.Name;
-            info.MethodName = method.Name;
+            if (method != null)
+            {
+                info.NameSpace = method.ReflectedType.Namespace;
+                info.ClassName = method.ReflectedType.Name;
+                info.MethodName = method.Name;
+            }
             // When the text starts with the wrapper prefix, source, message and detail come from
             // the inner exception, which must then be non-null.
             if (exception.ToString().StartsWith(Resources.ResourceStrings.qx67IuhTRW(15570)))
@@ -60,7 +63,7 @@ namespace ExceptionLogging
                 System.Diagnostics.Trace.Unindent();
                 System.Diagnostics.Trace.WriteLine("");
                 System.Diagnostics.Trace.Flush();
-                System.Diagnostics.Trace.Close();
+                listener.Flush();
                 System.Diagnostics.Trace.Listeners.Remove(listener);
             }
             finally

@@ -21,13 +21,16 @@ namespace ExceptionReportWriting
         public ErrorInfo CreateResult(string e, Exception i)
         {
             ErrorInfo o; StreamWriter s; TextWriterTraceListener t; MethodBase p;
-            // Requires a thrown exception: TargetSite and its ReflectedType must be non-null.
+            // An exception that was never thrown has no TargetSite; its location stays unset.
             p = i.TargetSite;
             o = new ErrorInfo();
             o.ErrNumber = e + ResourceStrings.qx67IuhTRW(16116);
-            o.MethodName = p.Name;
-            o.NameSpace = p.ReflectedType.Namespace;
-            o.ClassName = p.ReflectedType.Name;
+            if (p != null)
+            {
+                o.MethodName = p.Name;
+                o.NameSpace = p.ReflectedType.Namespace;
+                o.ClassName = p.ReflectedType.Name;
+            }
             // Prefix match routes reporting to the inner exception, which must then exist.
             if (i.ToString().StartsWith(ResourceStrings.qx67IuhTRW(15570)))
             {

@@ -22,14 +22,17 @@ namespace ExceptionTraceLogging
         public ErrorInfo CreateResult(string e, Exception i)
         {
             ErrorInfo o; StreamWriter s; TextWriterTraceListener t; MethodBase p;
-            // TargetSite is null when the exception was never thrown, so p.Name would fail for a
-            // freshly constructed exception.
+            // TargetSite is null when the exception was never thrown; the method, namespace and
+            // class fields then stay unset.
             p = i.TargetSite;
             o = new ErrorInfo();
             o.ErrNumber = e + ResourceStrings.qx67IuhTRW(16096);
-            o.MethodName = p.Name;
-            o.NameSpace = p.ReflectedType.Namespace;
-            o.ClassName = p.ReflectedType.Name;
+            if (p != null)
+            {
+                o.MethodName = p.Name;
+                o.NameSpace = p.ReflectedType.Namespace;
+                o.ClassName = p.ReflectedType.Name;
+            }
 
             // When the exception's text starts with the configured prefix, the wrapped inner
             // exception supplies source, message and detail instead; InnerException must then be
@@ -67,8 +70,8 @@ namespace ExceptionTraceLogging
                 Trace.Unindent();
                 Trace.WriteLine("");
                 Trace.Flush();
-                // Trace.Close closes every registered listener, not only this one.
-                Trace.Close();
+                // Only this listener is flushed; other registered listeners stay open.
+                t.Flush();
                 Trace.Listeners.Remove(t);
             }
             finally

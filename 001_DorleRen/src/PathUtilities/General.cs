@@ -80,8 +80,8 @@ namespace PathUtilities
 			{
 				return;
 			}
-			// Entries are written under the lock that Error and PlatformCulture take, so the
-			// Trace.Close below can't close another entry's file.
+			// Entries are written under the lock that Error and PlatformCulture take, so no other
+			// entry reaches this file.
 			lock (Trace.Listeners)
 			{
 				// The log path is resolved through ResolveFilePath, so it throws if that setting is
@@ -97,9 +97,9 @@ namespace PathUtilities
 					Trace.Unindent();
 					Trace.WriteLine("");
 					Trace.Flush();
+					TraceTextWriter.Flush();
 					// The listener is removed right after use so later trace output does not go to a
 					// closed writer.
-					Trace.Close();
 					Trace.Listeners.Remove(TraceTextWriter);
 				}
 				finally

@@ -14,10 +14,10 @@ namespace DorleRen.Framework.ErrorManage
 	{
 		/// <summary>
 		/// Writes the entry to the log file (setting RS0), then transfers the current request to
-		/// the error page (setting RS20). The logger adds and closes process-wide trace listeners,
-		/// so the entry is written under a lock on <see cref="Trace.Listeners"/>, which the product's
-		/// trace line (ApplicationContext.PlatformCulture) takes too: one entry at a time, and no
-		/// other line inside it.
+		/// the error page (setting RS20). The logger adds its listener to the process-wide trace
+		/// listeners, so the entry is written under a lock on <see cref="Trace.Listeners"/>, which
+		/// the product's trace line (ApplicationContext.PlatformCulture) takes too: one entry at a
+		/// time, and no other line inside it.
 		/// </summary>
 		public void PrintError(string errNumber, Exception err)
 		{
