@@ -533,10 +533,20 @@ namespace DataAccess
                 //create a command and prepare it for execution
                 object cmd = cnn.CreateCommand();
 
-                prepareCommand((IDbCommand)cmd, cnn, null, commandType, commandText, cmdParameters);
+                IDataReader dataReader;
+                try
+                {
+                    prepareCommand((IDbCommand)cmd, cnn, null, commandType, commandText, cmdParameters);
 
-                //create a reader
-                var dataReader = (IDataReader)((IDbCommand)cmd).ExecuteReader(CommandBehavior.CloseConnection);
+                    //create a reader
+                    dataReader = (IDataReader)((IDbCommand)cmd).ExecuteReader(CommandBehavior.CloseConnection);
+                }
+                catch
+                {
+                    // No reader holds the new connection, so it is closed here.
+                    cnn.Close();
+                    throw;
+                }
 
                 //detach the parameters from the command object, so they can be used again.
                 ((IList)((IDbCommand)cmd).Parameters).Clear();
@@ -588,16 +598,13 @@ namespace DataAccess
         }
 
         /// <summary>
-        /// Executes a command that returns a resultset on a new connection of the same type
-        /// and connection string as the connection of the given transaction.
+        /// Executes a command that returns a resultset within an existing transaction.
         /// </summary>
         /// <returns>A data reader containing the results</returns>
         public static IDataReader ExecuteTransactionReader(IDbTransaction transaction, CommandType commandType, string commandText)
         {
             try
             {
-                // The reader does not run inside the transaction, even though a transaction is
-                // passed in.
                 return ExecuteTransactionReaderWithParams(transaction, commandType, commandText, (IDataParameter[])null);
             }
             catch
@@ -607,38 +614,30 @@ namespace DataAccess
         }
 
         /// <summary>
-        /// Executes a command that returns a resultset on a new connection of the same type
-        /// and connection string as the connection of the given transaction, using the provided parameters.
-        /// The command is not enlisted in the transaction.
+        /// Executes a command that returns a resultset within an existing transaction, using the
+        /// provided parameters. The command runs on the transaction's connection, so it sees the
+        /// transaction's uncommitted changes.
         /// </summary>
         /// <returns>A data reader containing the results</returns>
         public static IDataReader ExecuteTransactionReaderWithParams(IDbTransaction transaction, CommandType commandType, string commandText, params IDataParameter[] cmdParameters)
         {
             try
             {
-                // Only the type and connection string are taken from the transaction's connection.
-                // The command below goes to a new connection with a null transaction, so it cannot
-                // see changes the transaction has not yet committed.
                 var cnn = (IDbConnection)transaction.Connection;
 
-                //open a separate connection for the reader
-                var cnn_cmd = (IDbConnection)((ICloneable)cnn).Clone();
-
                 //create a command and prepare it for execution
-                object cmd = cnn_cmd.CreateCommand();
+                object cmd = cnn.CreateCommand();
 
-                // Null is passed as the transaction on purpose: the new connection does not own
-                // the transaction, so the command cannot be enlisted in it.
-                prepareCommand((IDbCommand)cmd, cnn_cmd, null, commandType, commandText, cmdParameters);
+                prepareCommand((IDbCommand)cmd, cnn, transaction, commandType, commandText, cmdParameters);
 
                 //create a reader
-                var dataReader = (IDataReader)((IDbCommand)cmd).ExecuteReader(CommandBehavior.CloseConnection);
+                var dataReader = (IDataReader)((IDbCommand)cmd).ExecuteReader();
 
                 //detach the parameters from the command object, so they can be used again.
                 ((IList)((IDbCommand)cmd).Parameters).Clear();
 
-                // Neither connection is closed here. The new one stays open for the returned
-                // reader, and the transaction's connection is left as it was.
+                // The transaction's connection is left open: the transaction owns it, and the
+                // reader must be closed before its next command.
                 return dataReader;
             }
             catch (System.Data.SqlClient.SqlException sex)

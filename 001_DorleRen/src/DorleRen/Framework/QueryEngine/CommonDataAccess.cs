@@ -400,11 +400,21 @@ namespace DorleRen.Framework.QueryEngine
 
                 // 创建IDbCommand对象
                 IDbCommand cmd = conn.CreateCommand();
-                // 装备IDbCommand对象
-                PrepareCommand(cmd, conn, null, cmdType, cmdText, cmdParameters);
+                IDataReader val;
+                try
+                {
+                    // 装备IDbCommand对象
+                    PrepareCommand(cmd, conn, null, cmdType, cmdText, cmdParameters);
 
-                // 执行目标Sql语句
-                IDataReader val = cmd.ExecuteReader(CommandBehavior.CloseConnection);
+                    // 执行目标Sql语句
+                    val = cmd.ExecuteReader(CommandBehavior.CloseConnection);
+                }
+                catch
+                {
+                    // No reader holds the copy, so it is closed here.
+                    conn.Close();
+                    throw;
+                }
 
                 // 清除IDataParameter对象中的所有参数
                 cmd.Parameters.Clear();
@@ -453,28 +463,21 @@ namespace DorleRen.Framework.QueryEngine
         /// <returns>IDataReader对象</returns>
         public static IDataReader ExecuteReader(IDbTransaction trans, CommandType cmdType, string cmdText, params IDataParameter[] cmdParameters)
         {
-            // The transactional reader overload also runs on a clone of
-            // trans.Connection, and it passes null as the transaction to PrepareCommand. The
-            // command is therefore never assigned trans, and it executes on the copy's own
-            // session. The original connection is left open here, so the transaction stays usable
-            // by the caller.
+            // The command runs on the transaction's connection and is enlisted in trans, so it
+            // sees the transaction's uncommitted changes. The connection is left open because the
+            // transaction still needs it; the reader must be closed before its next command.
             try
             {
                 // 获取当前事务连接对象
-                var _conn = trans.Connection;
-                // 创建IDbConnection对象
-                IDbConnection conn = (IDbConnection)((ICloneable)_conn).Clone();
-
-                // As in the connection overload, the copy keeps the original connection string
-                // before PrepareCommand opens it.
+                var conn = trans.Connection;
 
                 // 创建IDbCommand对象
                 IDbCommand cmd = conn.CreateCommand();
                 // 装备IDbCommand对象
-                PrepareCommand(cmd, conn, null, cmdType, cmdText, cmdParameters);
+                PrepareCommand(cmd, conn, trans, cmdType, cmdText, cmdParameters);
 
                 // 执行目标Sql语句
-                IDataReader val = cmd.ExecuteReader(CommandBehavior.CloseConnection);
+                IDataReader val = cmd.ExecuteReader();
 
                 // 清除IDataParameter对象中的所有参数
                 cmd.Parameters.Clear();
