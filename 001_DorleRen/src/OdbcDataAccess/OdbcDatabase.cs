@@ -78,11 +78,16 @@ namespace OdbcDataAccess
             // stray commit still closes a connection that non-transactional calls left open.
             if (m_transaction != null)
             {
-                m_transaction.Commit();
-                // The field is cleared only after Commit returns. If Commit throws, the field
-                // still holds the failed transaction and the connection stays open, so later
-                // commands keep going through it until a rollback.
-                m_transaction = null;
+                // The field is cleared even when Commit throws, so later commands don't go
+                // through the failed transaction.
+                try
+                {
+                    m_transaction.Commit();
+                }
+                finally
+                {
+                    m_transaction = null;
+                }
             }
 
             // The connection is closed after every commit. The next TransactionBegin must reopen
@@ -100,11 +105,16 @@ namespace OdbcDataAccess
             // makes rollback usable as a cleanup call in error paths.
             if (m_transaction != null)
             {
-                // If Rollback throws, the field is not cleared and the connection is not closed.
-                m_transaction.Rollback();
-
-                //Reinitialize Flag
-                m_transaction = null;
+                // If Rollback throws, the field is still cleared, but the connection is not closed.
+                try
+                {
+                    m_transaction.Rollback();
+                }
+                finally
+                {
+                    //Reinitialize Flag
+                    m_transaction = null;
+                }
             }
 
             if (!m_connection.State.Equals(ConnectionState.Closed))

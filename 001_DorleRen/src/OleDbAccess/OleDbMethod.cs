@@ -104,12 +104,17 @@ namespace OleDbAccess
         {
             // Commit is skipped when no transaction exists, so calling this without
             // TransactionBegin only closes the connection.
-            if (this.tran != null)
-                this.tran.Commit();
-
-            // The field is cleared even when no transaction was active. From here on, every call
-            // takes the connection path.
-            this.tran = null;
+            try
+            {
+                if (this.tran != null)
+                    this.tran.Commit();
+            }
+            finally
+            {
+                // The field is cleared even when no transaction was active or Commit throws. From
+                // here on, every call takes the connection path.
+                this.tran = null;
+            }
 
             // The connection is closed after commit whenever it is not already Closed. Later calls
             // without a new TransactionBegin must rely on the helper to use the closed connection.
@@ -123,12 +128,17 @@ namespace OleDbAccess
         {
             // Rollback is skipped when there is no transaction, and the method then only resets
             // state and closes the connection.
-            if (this.tran != null)
-                this.tran.Rollback();
-
-            // The field is cleared so later calls run outside the rolled-back transaction rather
-            // than on a completed one.
-            this.tran = null;
+            try
+            {
+                if (this.tran != null)
+                    this.tran.Rollback();
+            }
+            finally
+            {
+                // The field is cleared, even when Rollback throws, so later calls run outside the
+                // rolled-back transaction rather than on a completed one.
+                this.tran = null;
+            }
             // Closing here mirrors TransactionCommit, so either ending leaves the connection
             // closed.
             if (!this.con.State.Equals(ConnectionState.Closed))

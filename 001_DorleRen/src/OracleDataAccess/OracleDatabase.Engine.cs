@@ -54,7 +54,7 @@ namespace OracleDataAccess {
         /// connection is closed even when no transaction was active.
         /// </summary>
         public override void TransactionCommit() {
-            if (transaction != null) { transaction.Commit(); transaction = null; }
+            if (transaction != null) { try { transaction.Commit(); } finally { transaction = null; } }
             if (connection.State != ConnectionState.Closed) { connection.Close(); }
         }
         /// <summary>
@@ -62,7 +62,7 @@ namespace OracleDataAccess {
         /// later begin has to reopen the connection.
         /// </summary>
         public override void TransactionRollBack() {
-            if (transaction != null) { transaction.Rollback(); transaction = null; }
+            if (transaction != null) { try { transaction.Rollback(); } finally { transaction = null; } }
             if (connection.State != ConnectionState.Closed) { connection.Close(); }
         }
         /// <summary>

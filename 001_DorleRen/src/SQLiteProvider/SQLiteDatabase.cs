@@ -92,10 +92,16 @@ namespace SQLiteProvider
             // stray commit never throws here.
             if (transaction != null)
             {
-                // The field is cleared only after Commit returns; if Commit throws, the
-                // transaction stays set and later commands keep running inside it.
-                transaction.Commit();
-                transaction = null;
+                // The field is cleared even when Commit throws, so later commands don't keep
+                // running inside the failed transaction.
+                try
+                {
+                    transaction.Commit();
+                }
+                finally
+                {
+                    transaction = null;
+                }
             }
 
             connectionState = GetConnectionState(connection);
@@ -114,10 +120,15 @@ namespace SQLiteProvider
 
             if (transaction != null)
             {
-                // As with commit, if Rollback throws, the field keeps the failed transaction and
-                // later commands still go through it.
-                transaction.Rollback();
-                transaction = null;
+                // As with commit, the field is cleared even when Rollback throws.
+                try
+                {
+                    transaction.Rollback();
+                }
+                finally
+                {
+                    transaction = null;
+                }
             }
 
             // This reads State directly from the connection, while commit uses GetConnectionState;

@@ -81,11 +81,16 @@ namespace SqlClientAccess
         {
             if (this.transaction != null)
             {
-                // The field is cleared only after Commit returns. If Commit throws, the field
-                // still holds the failed transaction, and later calls keep routing through it
-                // until TransactionRollBack runs.
-                this.transaction.Commit();
-                this.transaction = null;
+                // The field is cleared even when Commit throws, so later calls don't route
+                // through the failed transaction.
+                try
+                {
+                    this.transaction.Commit();
+                }
+                finally
+                {
+                    this.transaction = null;
+                }
             }
 
             if (this.connection.State != ConnectionState.Closed)
@@ -102,9 +107,15 @@ namespace SqlClientAccess
         {
             if (this.transaction != null)
             {
-                // If Rollback throws, the field is not cleared and the connection stays open.
-                this.transaction.Rollback();
-                this.transaction = null;
+                // If Rollback throws, the field is still cleared, but the connection stays open.
+                try
+                {
+                    this.transaction.Rollback();
+                }
+                finally
+                {
+                    this.transaction = null;
+                }
             }
 
             if (this.connection.State != ConnectionState.Closed)

@@ -89,11 +89,16 @@ namespace DataAccess.PostgreSql
 		{
 			if (transaction != null)
 			{
-				transaction.Commit();
-				// Clearing the field is what sends later commands back to the plain connection. If
-				// Commit throws, the field stays set, the connection is not closed, and later
-				// commands still target this transaction.
-				transaction = null;
+				// Clearing the field is what sends later commands back to the plain connection. It
+				// is cleared even when Commit throws, though the connection is then not closed.
+				try
+				{
+					transaction.Commit();
+				}
+				finally
+				{
+					transaction = null;
+				}
 			}
 			// The connection is closed even when no transaction was open, so commit also ends a
 			// connection left open by other work. Later plain-connection calls depend on the
@@ -108,10 +113,15 @@ namespace DataAccess.PostgreSql
 		{
 			if (transaction != null)
 			{
-				transaction.Rollback();
-				// Same reset as after commit. A rollback that throws leaves both the transaction
-				// and the connection as they were.
-				transaction = null;
+				// Same reset as after commit, also when Rollback throws.
+				try
+				{
+					transaction.Rollback();
+				}
+				finally
+				{
+					transaction = null;
+				}
 			}
 			// Rollback without an open transaction still closes the connection, so calling it
 			// twice is harmless.

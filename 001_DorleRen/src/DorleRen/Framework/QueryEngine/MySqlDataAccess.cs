@@ -115,10 +115,16 @@ namespace DorleRen.Framework.QueryEngine
             //commit transaction
             if (trans != null)
             {
-                // The field is cleared only after Commit returns; if Commit throws, trans stays
-                // set and a following rollback can still act on it.
-                trans.Commit();
-                trans = null;
+                // The field is cleared even when Commit throws, so the next begin starts a new
+                // transaction instead of reusing a finished one.
+                try
+                {
+                    trans.Commit();
+                }
+                finally
+                {
+                    trans = null;
+                }
             }
 
             //close connection
@@ -134,10 +140,16 @@ namespace DorleRen.Framework.QueryEngine
             //rollback transaction
             if (trans != null)
             {
-                // The field is cleared only after Rollback returns, so later calls fall back to
-                // the bare connection only once the rollback has succeeded.
-                trans.Rollback();
-                trans = null;
+                // The field is cleared even when Rollback throws, so later calls fall back to the
+                // bare connection.
+                try
+                {
+                    trans.Rollback();
+                }
+                finally
+                {
+                    trans = null;
+                }
             }
 
             //close connection
