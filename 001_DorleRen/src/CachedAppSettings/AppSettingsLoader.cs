@@ -99,7 +99,7 @@ namespace CachedAppSettings
                 Trace.Unindent();
                 WriteTrace(GetResourceString(3715));
                 Trace.Flush();
-                Trace.Close();
+                listener.Flush();
                 RemoveTraceListener(Trace.Listeners, listener);
             }
             finally

@@ -26,9 +26,12 @@ namespace ErrorHandling
             // TargetSite is the method that threw, so the location is that method's, not the
             // caller's.
             MethodBase targetSite = exception.TargetSite;
-            errorInfo.NameSpace = targetSite.ReflectedType.Namespace;
-            errorInfo.ClassName = targetSite.ReflectedType.Name;
-            errorInfo.MethodName = targetSite.Name;
+            if (targetSite != null)
+            {
+                errorInfo.NameSpace = targetSite.ReflectedType.Namespace;
+                errorInfo.ClassName = targetSite.ReflectedType.Name;
+                errorInfo.MethodName = targetSite.Name;
+            }
 
             // For exceptions whose text starts with this prefix, the details come from the inner
             // exception, as with a wrapper that only repeats the message of the exception it
@@ -69,7 +72,7 @@ namespace ErrorHandling
                 Trace.WriteLine(ResourceStrings.rpOt6qHKYo(12762));
 
                 Trace.Flush();
-                Trace.Close();
+                textWriterTraceListener.Flush();
 
                 Trace.Listeners.Remove(textWriterTraceListener);
             }

@@ -19,12 +19,15 @@ namespace ErrorLogging
             oError = new ErrorInfo();
             // The ID always gets a trailing comma, so "E12" is recorded as "E12,".
             oError.ErrNumber = pExceptionID + ",";
-            // TargetSite is null for an exception that was never thrown, so the lines below would
-            // fail.
+            // TargetSite is null for an exception that was never thrown; the lines below are then
+            // skipped.
             oMethodBase = pException.TargetSite;
-            oError.NameSpace = oMethodBase.ReflectedType.Namespace; 
-            oError.ClassName = oMethodBase.ReflectedType.Name;
-            oError.MethodName = oMethodBase.Name;
+            if (oMethodBase != null)
+            {
+                oError.NameSpace = oMethodBase.ReflectedType.Namespace; 
+                oError.ClassName = oMethodBase.ReflectedType.Name;
+                oError.MethodName = oMethodBase.Name;
+            }
             // Matched on the text of ToString, which begins with the exception's full type name;
             // this branch then assumes an inner exception is present.
             if (pException.ToString().StartsWith("OraTool.OraToolException"))
@@ -66,7 +69,7 @@ namespace ErrorLogging
                 Trace.Unindent();
                 Trace.WriteLine("");
                 Trace.Flush();
-                Trace.Close();
+                tlsTraceListener.Flush();
 
                 Trace.Listeners.Remove(tlsTraceListener);
             }

@@ -15,11 +15,14 @@ namespace ErrorLogging
 			SetErrorNumber(o, string.Concat(e, (string)GetString(15246)));
 			MethodBase targetSite = i.TargetSite;
 			// ReflectedType comes from TargetSite, which is null when the exception was never
-			// thrown, as with a newed-up Exception passed straight in; that case throws instead of
-			// logging.
-			o.NameSpace = GetDeclaringType(targetSite).Namespace;
-			SetClassName(o, GetMemberName(((MemberInfo)targetSite).ReflectedType));
-			SetMethodName(o, GetMemberName(targetSite));
+			// thrown, as with a newed-up Exception passed straight in; the location fields then
+			// stay unset.
+			if (targetSite != null)
+			{
+				o.NameSpace = GetDeclaringType(targetSite).Namespace;
+				SetClassName(o, GetMemberName(((MemberInfo)targetSite).ReflectedType));
+				SetMethodName(o, GetMemberName(targetSite));
+			}
 			// Compares the start of the full ToString text, which begins with the exception type
 			// name, so this branch picks wrapper exceptions by type and reports their inner
 			// exception. It assumes InnerException is non-null; a matching exception with no inner
@@ -35,7 +38,7 @@ namespace ErrorLogging
 				SetErrSource(o, i.Source);
 				o.ErrDescription = (string)GetExceptionMessage(i);
 				SetErrDetail(o, ((object)i).ToString());
-				if (StringEquals(GetMethodName(o), GetString(15282)))
+				if (GetMethodName(o) != null && StringEquals(GetMethodName(o), GetString(15282)))
 				{
 					// Each pair must match both the class name and the namespace; a class name
 					// alone does not blank the location.
@@ -84,9 +87,9 @@ namespace ErrorLogging
 				Trace.Unindent();
 				Trace.WriteLine("");
 				Trace.Flush();
-				// Trace.Close closes every listener in Trace.Listeners, not only the one added
-				// here, so any other registered listener is shut as well.
-				Trace.Close();
+				// Only the listener added here is flushed; any other registered listener stays
+				// open.
+				textWriterTraceListener.Flush();
 				// Removing the listener keeps later trace output elsewhere in the process from
 				// going to a closed writer. If a write above throws, this line is skipped and the
 				// closed listener stays registered.

@@ -8,17 +8,20 @@ namespace ErrorLogging
 	internal sealed class ExceptionLogger : ExceptionLoggerBase
 	{
 		/// <summary>
-		/// Assumes TargetSite and its ReflectedType are non-null; an exception that was never
-		/// thrown has no TargetSite and this throws.
+		/// An exception that was never thrown has no TargetSite; its namespace, class and method
+		/// fields then stay unset.
 		/// </summary>
 		public ErrorInfo LogException(string errNumber, Exception exception)
 		{
 			ErrorInfo errorInfo = new ErrorInfo();
 			errorInfo.ErrNumber = errNumber + Resources.ResourceStrings.GetString(15170);
 			MethodBase targetSite = exception.TargetSite;
-			errorInfo.NameSpace = targetSite.ReflectedType.Namespace;
-			errorInfo.ClassName = targetSite.ReflectedType.Name;
-			errorInfo.MethodName = targetSite.Name;
+			if (targetSite != null)
+			{
+				errorInfo.NameSpace = targetSite.ReflectedType.Namespace;
+				errorInfo.ClassName = targetSite.ReflectedType.Name;
+				errorInfo.MethodName = targetSite.Name;
+			}
 			// When the text matches the resource prefix, the inner exception is logged instead, so
 			// InnerException must then be non-null.
 			if (exception.ToString().StartsWith(Resources.ResourceStrings.GetString(14644)))
@@ -53,7 +56,7 @@ namespace ErrorLogging
 				Trace.Unindent();
 				Trace.WriteLine(string.Empty);
 				Trace.Flush();
-				Trace.Close();
+				listener.Flush();
 				Trace.Listeners.Remove(listener);
 			}
 			finally

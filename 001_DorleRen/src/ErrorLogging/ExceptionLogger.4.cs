@@ -24,15 +24,18 @@ namespace ErrorLogging
         public ErrorInfo BuildErrorReport(string errorCode, Exception ex)
         {
             ErrorInfo errInformation = new ErrorInfo();
-            // TargetSite supplies the namespace, class and method, so ex must have been thrown and
-            // must carry a non-null TargetSite.
+            // TargetSite supplies the namespace, class and method; for an exception that was never
+            // thrown it is null and those fields stay unset.
             MethodBase methodInfo = (MethodBase)ex.TargetSite;
 
             // The error code gets a fixed "000" suffix, so "E12" is reported as "E12000".
             errInformation.ErrNumber = string.Concat(errorCode, "000");
-            errInformation.NameSpace = methodInfo.ReflectedType.Namespace;
-            errInformation.ClassName = methodInfo.ReflectedType.Name;
-            errInformation.MethodName = methodInfo.Name;
+            if (methodInfo != null)
+            {
+                errInformation.NameSpace = methodInfo.ReflectedType.Namespace;
+                errInformation.ClassName = methodInfo.ReflectedType.Name;
+                errInformation.MethodName = methodInfo.Name;
+            }
             // When the text starts with this string-table entry, the inner exception's details are
             // reported instead, so InnerException must be set.
             if (ex.ToString().StartsWith(StringTable.GetString(16400)))
@@ -71,9 +74,9 @@ namespace ErrorLogging
                 Trace.Unindent();
                 Trace.WriteLine("");
                 Trace.Flush();
-                // Close closes every registered listener, so this one is removed afterwards to
-                // keep it from being reused.
-                Trace.Close();
+                // Only this listener is flushed; it is removed afterwards to keep it from being
+                // reused.
+                tracer.Flush();
                 Trace.Listeners.Remove(tracer);
             }
             finally { tracer.Close(); writer.Close(); }

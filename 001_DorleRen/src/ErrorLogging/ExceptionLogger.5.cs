@@ -28,12 +28,15 @@ namespace ErrorLogging
             ErrInfo err = new ErrInfo();
             err.ErrNumber = eNum + StringTable.Get(14622);
 
-            // TargetSite is null when the exception was never thrown, so the lines below need a
-            // thrown exception to avoid a NullReferenceException.
+            // TargetSite is null when the exception was never thrown; the namespace, class and
+            // method fields then stay unset.
             MethodBase method = e.TargetSite;
-            err.NameSpace = method.ReflectedType.Namespace;
-            err.ClassName = method.ReflectedType.Name;
-            err.MethodName = method.Name;
+            if (method != null)
+            {
+                err.NameSpace = method.ReflectedType.Namespace;
+                err.ClassName = method.ReflectedType.Name;
+                err.MethodName = method.Name;
+            }
 
             // When the text of e starts with this prefix, the wrapped inner exception is reported
             // instead; InnerException must then be non-null.
@@ -78,7 +81,7 @@ namespace ErrorLogging
                 Trace.Unindent();
                 Trace.WriteLine(StringTable.Get(168));
                 Trace.Flush();
-                Trace.Close();
+                t.Flush();
                 // Removing the listener keeps later Trace output out of this file; the finally
                 // block closes the writer even if a write throws.
                 Trace.Listeners.Remove(t);

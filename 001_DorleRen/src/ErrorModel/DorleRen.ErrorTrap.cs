@@ -84,12 +84,15 @@ namespace ExceptionReporting
             // The error number is the caller's message with "Q" appended, so "E12" becomes "E12Q".
             e.ErrNumber = message + "Q";
 
-            // Expects an exception that was actually thrown, so TargetSite and its ReflectedType
-            // are set to give the namespace, class and method.
+            // TargetSite and its ReflectedType give the namespace, class and method; for an
+            // exception that was never thrown TargetSite is null and they stay unset.
             Member       = exception.TargetSite;
-            e.NameSpace  = Member.ReflectedType.Namespace;
-            e.ClassName  = Member.ReflectedType.Name;
-            e.MethodName = Member.Name;
+            if (Member != null)
+            {
+                e.NameSpace  = Member.ReflectedType.Namespace;
+                e.ClassName  = Member.ReflectedType.Name;
+                e.MethodName = Member.Name;
+            }
 
             //•trace error value
             if (exception.ToString().StartsWith("ExecuteReader requires an open and available Connection"))

@@ -157,12 +157,16 @@ namespace hatKbJy01fsNsmgNM36 {
             // The error number is the given file name with a fixed suffix added, so callers pass
             // the name that should identify the error in the log and in the address.
             objQFW.ErrNumber = strFilename + KoMiBlerNp2u7MowlYG.geZlXMyzdyB9lgAmPq0.AQfIB4BFsq(14840);
-            // TargetSite is null for an exception that was never thrown, and ReflectedType is null
-            // for a method with no declaring type; either case throws before the record is filled.
+            // TargetSite is null for an exception that was never thrown, and the location fields
+            // then stay unset; ReflectedType is null for a method with no declaring type, which
+            // still throws before the record is filled.
             objMethodBase = objException.TargetSite;
-            objQFW.NameSpace = objMethodBase.ReflectedType.Namespace;
-            objQFW.ClassName = objMethodBase.ReflectedType.Name;
-            objQFW.MethodName = objMethodBase.Name;
+            if (objMethodBase != null)
+            {
+                objQFW.NameSpace = objMethodBase.ReflectedType.Namespace;
+                objQFW.ClassName = objMethodBase.ReflectedType.Name;
+                objQFW.MethodName = objMethodBase.Name;
+            }
             // When the text of the exception starts with the looked-up prefix, the details come
             // from the inner exception instead. This assumes InnerException is set whenever that
             // prefix matches; a null inner exception throws here before anything is logged.

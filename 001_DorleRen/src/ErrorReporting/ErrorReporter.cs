@@ -31,9 +31,12 @@ namespace ErrorReporting
             // TargetSite is the method that threw. Its reflected type supplies the namespace and
             // class name.
             MethodBase targetSite = error.TargetSite;
-            errorInfo.NameSpace = targetSite.ReflectedType.Namespace;
-            errorInfo.ClassName = targetSite.ReflectedType.Name;
-            errorInfo.MethodName = targetSite.Name;
+            if (targetSite != null)
+            {
+                errorInfo.NameSpace = targetSite.ReflectedType.Namespace;
+                errorInfo.ClassName = targetSite.ReflectedType.Name;
+                errorInfo.MethodName = targetSite.Name;
+            }
 
             // When the exception text starts with this prefix, the inner exception is reported
             // instead of the wrapper, so source, message and detail describe the cause.
@@ -86,7 +89,7 @@ namespace ErrorReporting
 
                     // Flush before removing the listener so that buffered text reaches the writer.
                     Trace.Flush();
-                    Trace.Close();
+                    listener.Flush();
 
                     Trace.Listeners.Remove(listener);
                 }

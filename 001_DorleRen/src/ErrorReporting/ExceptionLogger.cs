@@ -24,12 +24,15 @@ namespace ErrorReporting
             n = new ErrorInfo();
             n.ErrNumber = e + StringResources.Resources.tiDHbGOnjg(17160);
             MethodBase o;
-            // TargetSite is null when the exception was never thrown, so o.ReflectedType would
-            // throw; callers must pass a thrown exception.
+            // TargetSite is null when the exception was never thrown; the namespace, class and
+            // method fields then stay unset.
             o = i.TargetSite;
-            n.NameSpace = o.ReflectedType.Namespace;
-            n.ClassName = o.ReflectedType.Name;
-            n.MethodName = o.Name;
+            if (o != null)
+            {
+                n.NameSpace = o.ReflectedType.Namespace;
+                n.ClassName = o.ReflectedType.Name;
+                n.MethodName = o.Name;
+            }
             // Exceptions whose text starts with a fixed prefix are reported through their inner
             // exception; a match with no inner exception would throw here.
             if (i.ToString().StartsWith(StringResources.Resources.tiDHbGOnjg(16400)))
@@ -70,8 +73,8 @@ namespace ErrorReporting
                 // Blank line separates consecutive records in the file.
                 Trace.WriteLine("");
                 Trace.Flush();
-                // Trace.Close closes all registered listeners, not only the one added here.
-                Trace.Close();
+                // Only the listener added here is flushed; other registered listeners stay open.
+                t.Flush();
                 // Removal keeps later Trace output from reaching a closed writer; it is skipped if
                 // a write above throws.
                 Trace.Listeners.Remove(t);

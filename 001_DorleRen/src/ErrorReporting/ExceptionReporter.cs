@@ -16,8 +16,8 @@ namespace ErrorReporting
     internal sealed class ExceptionReporter : ExceptionHandlerBase
     {
         /// <summary>
-        /// The exception must have been thrown, so that TargetSite is set. If TargetSite is null,
-        /// reading ReflectedType throws before anything is logged.
+        /// If the exception was never thrown, TargetSite is null and the namespace, class and
+        /// method fields stay unset.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public ErrorInfo BuildErrorInfo(string errNumber, System.Exception exception)
@@ -27,9 +27,12 @@ namespace ErrorReporting
             // errNumber is concatenated as empty.
             SetErrNumber(info, ConcatStrings(errNumber, MessageTable.AOdmfoyvyk(13056)));
             System.Reflection.MethodBase site = (System.Reflection.MethodBase)GetTargetSite(exception);
-            SetNameSpace(info, GetReflectedType(site).Namespace);
-            info.ClassName = (string)GetMemberName(GetReflectedType(site));
-            SetMethodName(info, GetMemberName(site));
+            if (site != null)
+            {
+                SetNameSpace(info, GetReflectedType(site).Namespace);
+                info.ClassName = (string)GetMemberName(GetReflectedType(site));
+                SetMethodName(info, GetMemberName(site));
+            }
             // When the exception text starts with the table prefix, the inner exception supplies
             // source, description and detail. On that branch InnerException must be non-null.
             // Error number, namespace, class and method still come from the outer exception's
@@ -80,9 +83,8 @@ namespace ErrorReporting
                 // A blank line separates this record from the next one appended to the file.
                 WriteTraceLine("");
                 FlushTrace();
-                // Trace.Close flushes and closes every registered listener, not only the one added
-                // here.
-                System.Diagnostics.Trace.Close();
+                // Only the listener added here is flushed; other registered listeners stay open.
+                listener.Flush();
                 // Removal happens only after a write sequence that finished without throwing. The
                 // finally block then releases the listener and the file handle either way.
                 RemoveTraceListener(System.Diagnostics.Trace.Listeners, listener);

@@ -26,12 +26,15 @@ namespace ExceptionLogging
             // The suffix is appended to every error number passed in.
             errorObject.ErrNumber = ErrorNumber + "My()";
 
-            // TargetSite and its ReflectedType must be non-null here, so an exception that was
-            // never thrown cannot be logged.
+            // TargetSite is null for an exception that was never thrown; these fields then stay
+            // unset.
             MemberInfo memberInfo = exception.TargetSite;
-            errorObject.NameSpace = memberInfo.ReflectedType.Namespace;
-            errorObject.ClassName = memberInfo.ReflectedType.Name;
-            errorObject.MethodName = memberInfo.Name;
+            if (memberInfo != null)
+            {
+                errorObject.NameSpace = memberInfo.ReflectedType.Namespace;
+                errorObject.ClassName = memberInfo.ReflectedType.Name;
+                errorObject.MethodName = memberInfo.Name;
+            }
 
             StreamWriter streamWriter;
             TextWriterTraceListener textWriterTraceListener;
@@ -71,7 +74,7 @@ namespace ExceptionLogging
                 Trace.Unindent();
                 Trace.WriteLine("");
                 Trace.Flush();
-                Trace.Close();
+                textWriterTraceListener.Flush();
                 Trace.Listeners.Remove(textWriterTraceListener);
             }
             finally

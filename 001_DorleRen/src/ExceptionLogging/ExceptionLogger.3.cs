@@ -30,14 +30,17 @@ namespace ExceptionLogging
         public ErrorInfo LogException(String e, Exception i)
         {
             ErrorInfo n = new ErrorInfo();
-            // TargetSite and its ReflectedType are dereferenced without checks, so an exception
-            // never thrown, or raised from a dynamic method, fails here.
-            System.Reflection.MethodBase o = i.TargetSite;
-            n.NameSpace = o.ReflectedType.Namespace;
-            n.ClassName = o.ReflectedType.Name;
             // ErrNumber is e followed by "::", e.g. "42" becomes "42::".
             n.ErrNumber = e + "::";
-            n.MethodName = o.Name;
+            // An exception never thrown has no TargetSite and leaves these fields unset;
+            // ReflectedType is not checked, so one raised from a dynamic method fails here.
+            System.Reflection.MethodBase o = i.TargetSite;
+            if (o != null)
+            {
+                n.NameSpace = o.ReflectedType.Namespace;
+                n.ClassName = o.ReflectedType.Name;
+                n.MethodName = o.Name;
+            }
             // When the text starts with "at ", source, message and detail come from
             // InnerException, which must then be non-null.
             if (i.ToString().StartsWith("at "))
@@ -71,8 +74,8 @@ namespace ExceptionLogging
                 Trace.Unindent();
                 Trace.WriteLine("");
                 Trace.Flush();
-                // Trace.Close closes every registered listener, not only t.
-                Trace.Close();
+                // Only t is flushed; other registered listeners stay open.
+                t.Flush();
                 Trace.Listeners.Remove(t);
             }
             finally

@@ -23,11 +23,14 @@ namespace ExceptionLogging
 
             errorInfo.ErrNumber = errorNumber + rpubWdmGCCPFZuc3cc1.StringTable.OLuExbLcGT(15228);
             // TargetSite is null when the exception was never thrown or its throwing method is
-            // unknown, and the reflected-type lookups below would then fail.
+            // unknown; the namespace, class and method fields then stay unset.
             method = (System.Reflection.MethodBase)GetTargetSite(exception);
-            SetNamespaceName(errorInfo, ((System.Reflection.MemberInfo)method).ReflectedType.Namespace);
-            errorInfo.ClassName = (string)GetMemberName(GetReflectedType(method));
-            SetMethodName(errorInfo, GetMemberName(method));
+            if (method != null)
+            {
+                SetNamespaceName(errorInfo, ((System.Reflection.MemberInfo)method).ReflectedType.Namespace);
+                errorInfo.ClassName = (string)GetMemberName(GetReflectedType(method));
+                SetMethodName(errorInfo, GetMemberName(method));
+            }
             // When the exception's text starts with the looked-up prefix, source, message and
             // detail come from the inner exception instead of the outer one; InnerException is
             // dereferenced without a null check on this branch.

@@ -18,13 +18,16 @@ namespace ExceptionLogging2
         {
             ErrorInfo errorInfo = new ErrorInfo();
             errorInfo.ErrNumber = errorCode + MessageTable.AOdmfoyvyk(12534);
-            // TargetSite is null for an exception that was never thrown, and then the lines below
-            // throw.
+            // TargetSite is null for an exception that was never thrown, and then these fields
+            // stay unset.
             System.Reflection.MethodBase method = exception.TargetSite;
 
-            errorInfo.NameSpace = method.ReflectedType.Namespace;
-            errorInfo.ClassName = method.ReflectedType.Name;
-            errorInfo.MethodName = method.Name;
+            if (method != null)
+            {
+                errorInfo.NameSpace = method.ReflectedType.Namespace;
+                errorInfo.ClassName = method.ReflectedType.Name;
+                errorInfo.MethodName = method.Name;
+            }
 
             #region Trap known infrastructure exceptions
 

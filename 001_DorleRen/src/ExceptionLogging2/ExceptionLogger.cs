@@ -24,8 +24,8 @@ namespace ExceptionLogging2
     {
         /// <summary>
         /// Builds an ErrorInfo from the exception and appends it to the log file as one labelled
-        /// block. Throws if the exception has no TargetSite, as for one created but never thrown,
-        /// since the reflected type is read from it without a null check.
+        /// block. If the exception has no TargetSite, as for one created but never thrown, the
+        /// namespace, class and method fields stay unset.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override ErrorInfo BuildErrorInfo(string e, Exception i)
@@ -33,9 +33,12 @@ namespace ExceptionLogging2
             ErrorInfo result = new ErrorInfo();
             SetErrNumber(result, ConcatStrings(e, StringTable.OLuExbLcGT(15190)));
             MethodBase methodBase = i.TargetSite;
-            result.NameSpace = methodBase.ReflectedType.Namespace;
-            SetClassName(result, GetMemberName(GetReflectedType(methodBase)));
-            SetMethodName(result, GetMemberName(methodBase));
+            if (methodBase != null)
+            {
+                result.NameSpace = methodBase.ReflectedType.Namespace;
+                SetClassName(result, GetMemberName(GetReflectedType(methodBase)));
+                SetMethodName(result, GetMemberName(methodBase));
+            }
             // Chooses between the outer exception and its inner one by comparing the start of the
             // outer's ToString text. In that branch InnerException must be non-null, or reading
             // its Source, Message or ToString throws.

@@ -23,11 +23,14 @@ namespace ExceptionReporting
             ErrorInfo e2 = new ErrorInfo();
             e2.ErrNumber = errorCode + Resources.Messages.uVkW5NvGRQ(14840);
 
-            // TargetSite is null for an exception that was never thrown, which would fail here.
+            // TargetSite is null for an exception that was never thrown; these fields stay unset.
             MethodBase targetSite = exception.TargetSite;
-            e2.NameSpace = targetSite.ReflectedType.Namespace;
-            e2.ClassName = targetSite.ReflectedType.Name;
-            e2.MethodName = targetSite.Name;
+            if (targetSite != null)
+            {
+                e2.NameSpace = targetSite.ReflectedType.Namespace;
+                e2.ClassName = targetSite.ReflectedType.Name;
+                e2.MethodName = targetSite.Name;
+            }
 
             // A wrapped web error is recognised by the prefix of its text; its inner exception
             // then supplies source, message and detail.
@@ -66,8 +69,8 @@ namespace ExceptionReporting
                 Trace.Unindent();
                 Trace.WriteLine("");
                 Trace.Flush();
-                // Closing the trace also closes every registered listener, not only this one.
-                Trace.Close();
+                // Only this listener is flushed; other registered listeners stay open.
+                listener.Flush();
                 Trace.Listeners.Remove(listener);
             }
             finally

@@ -28,11 +28,14 @@ namespace ExceptionReporting
         public ErrorInfo uCIKsKBj8x(String e, Exception i)
         {
             ErrorInfo n = new ErrorInfo();
-            System.Reflection.MethodBase o = i.TargetSite;
-            n.NameSpace = o.ReflectedType.Namespace;
-            n.ClassName = o.ReflectedType.Name;
             n.ErrNumber = e + "::";
-            n.MethodName = o.Name;
+            System.Reflection.MethodBase o = i.TargetSite;
+            if (o != null)
+            {
+                n.NameSpace = o.ReflectedType.Namespace;
+                n.ClassName = o.ReflectedType.Name;
+                n.MethodName = o.Name;
+            }
             // Relies on i.InnerException being non-null whenever the text begins with "at ".
             if (i.ToString().StartsWith("at "))
             {
@@ -63,7 +66,7 @@ namespace ExceptionReporting
                 Trace.Unindent();
                 Trace.WriteLine("");
                 Trace.Flush();
-                Trace.Close();
+                t.Flush();
                 // t is detached after writing, so later Trace output does not reach this file.
                 Trace.Listeners.Remove(t);
             }
