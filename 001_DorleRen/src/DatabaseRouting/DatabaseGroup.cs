@@ -41,8 +41,8 @@ namespace DatabaseRouting
         #region Methods
 
         /// <summary>
-        /// Reads this group's database entries from the configuration document; every entry found
-        /// is returned, enabled or not. Any parse failure is logged and rethrown, and an empty
+        /// Reads this group's database entries from the configuration document; only the enabled
+        /// entries are returned. Any parse failure is logged and rethrown, and an empty
         /// result also throws, so callers never get an empty list.
         /// </summary>
         List<DatabaseEntry> LoadDatabaseList()
@@ -90,7 +90,10 @@ namespace DatabaseRouting
                         true);
                     entry.ConnectionString = connectionString;
 
-                    databaseList.Add(entry);
+                    if (entry.Enable)
+                    {
+                        databaseList.Add(entry);
+                    }
                 }
             }
             catch (Exception ex)

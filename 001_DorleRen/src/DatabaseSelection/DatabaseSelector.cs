@@ -35,8 +35,9 @@ namespace DatabaseSelection
         public DatabaseEntry GetNextDatabase()
         {
             DatabaseEntry result;
-            // The constructor has added this cluster's lock object.
-            lock (_lockObjectList[this._databaseList.Id])
+            // The rotation maps are shared by every cluster and a new cluster's selector adds to
+            // them, so each selection runs under the same lock as the constructor.
+            lock (_lockObjectList)
             {
                 // A null from doBalance, which happens when the maximum weight is 0, falls back to
                 // the first database.

@@ -100,13 +100,16 @@ namespace LoadBalancing
                     
                     ServiceEntry service = new ServiceEntry();
                     service.Id = serviceId;
-                    // bool.Parse and int.Parse throw FormatException on bad text. Entries with
-                    // Enable false are still added to the list; the flag is only stored.
+                    // bool.Parse and int.Parse throw FormatException on bad text. Only entries
+                    // with Enable true are added to the list.
                     service.Enable = bool.Parse(enable);
                     service.Weight = int.Parse(weight);
                     service.BindType = bindType;
                     service.Address = address;
-                    services.Add(service);
+                    if (service.Enable)
+                    {
+                        services.Add(service);
+                    }
                 }
             }
             catch (System.Exception ex)

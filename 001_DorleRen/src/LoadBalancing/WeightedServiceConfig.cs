@@ -106,7 +106,10 @@ namespace LoadBalancing
                     es.BindType = bindtype;
                     es.Address = service;
 
-                    list.Add(es);
+                    if (es.Enable)
+                    {
+                        list.Add(es);
+                    }
                 }
             }
             catch (Exception e)

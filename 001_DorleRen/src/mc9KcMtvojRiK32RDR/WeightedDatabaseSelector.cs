@@ -46,22 +46,26 @@ namespace mc9KcMtvojRiK32RDR
             databaseGroup = group;
 
             // Entries are only added when missing, so a second selector for a known group
-            // continues the existing rotation instead of restarting it.
-            if (!groupLocks.TryGetValue((string)GetGroupId(group), out _))
+            // continues the existing rotation instead of restarting it. The shared maps are
+            // filled under the same lock that every selection takes.
+            lock (groupLocks)
             {
-                groupLocks.Add((string)GetGroupId(group), new object());
-            }
+                if (!groupLocks.TryGetValue((string)GetGroupId(group), out _))
+                {
+                    groupLocks.Add((string)GetGroupId(group), new object());
+                }
 
-            if (!currentIndexes.TryGetValue((string)GetGroupId(group), out _))
-            {
-                // Starting at -1 makes the first increment land on index 0, which triggers the
-                // weight step on the first call.
-                currentIndexes.Add(group.Id, -1);
-            }
+                if (!currentIndexes.TryGetValue((string)GetGroupId(group), out _))
+                {
+                    // Starting at -1 makes the first increment land on index 0, which triggers the
+                    // weight step on the first call.
+                    currentIndexes.Add(group.Id, -1);
+                }
 
-            if (!currentWeights.TryGetValue(group.Id, out _))
-            {
-                currentWeights.Add((string)GetGroupId(group), 0);
+                if (!currentWeights.TryGetValue(group.Id, out _))
+                {
+                    currentWeights.Add((string)GetGroupId(group), 0);
+                }
             }
         }
 
@@ -76,9 +80,9 @@ namespace mc9KcMtvojRiK32RDR
         {
             DatabaseEntry selectedDatabase;
 
-            // Locking per group lets different groups select concurrently while calls for one
-            // group are serialized.
-            object groupLock = groupLocks[(string)GetGroupId(databaseGroup)];
+            // The rotation maps are shared by every group and a new group's selector adds to
+            // them, so every selection takes the one lock that the constructor takes.
+            object groupLock = groupLocks;
 
             bool lockTaken = false;
 
