@@ -71,10 +71,12 @@ internal sealed class SqlServerDatabase : DatabaseBase
         // With no open transaction this skips straight to closing the connection, so calling it
         // twice is harmless.
         if(_sqlTransaction!=null) {
-            _sqlTransaction.Commit();
-            // The field is cleared only after Commit returns. If Commit throws, the field keeps
-            // the transaction and the connection is left open.
-            _sqlTransaction = null;
+            try {
+                _sqlTransaction.Commit();
+            } finally {
+                // The field is cleared even if Commit throws; the connection is then left open.
+                _sqlTransaction = null;
+            }
         }
         // The connection is closed whether or not a transaction was open, so each begin/commit
         // pair opens and closes it once.
@@ -86,10 +88,13 @@ internal sealed class SqlServerDatabase : DatabaseBase
     public override void TransactionRollBack()
     {
         // Same order as TransactionCommit: roll back, clear the field, then close. A throwing
-        // Rollback leaves both the field and the connection as they were.
+        // Rollback still clears the field but leaves the connection as it was.
         if(_sqlTransaction!=null) {
-            _sqlTransaction.Rollback();
-            _sqlTransaction = null;
+            try {
+                _sqlTransaction.Rollback();
+            } finally {
+                _sqlTransaction = null;
+            }
         }
         if(_sqlConnection.State.Equals(ConnectionState.Closed) == false)
             _sqlConnection.Close();

@@ -344,8 +344,18 @@ namespace DataAccess
                 System.Data.IDbConnection idbConnection = TypeCaster.CF0Rnkux7<System.Data.IDbConnection>(connection);
                 idbConnection.ConnectionString = (string)DbHelper.GetConnectionString(connection);
                 System.Data.IDbCommand idbCommand = idbConnection.CreateCommand();
-                DbHelper.ApplyCommandSettingsBoxed(idbCommand, idbConnection, null, commandType, commandText, cmdParameters);
-                System.Data.IDataReader result = idbCommand.ExecuteReader(System.Data.CommandBehavior.CloseConnection);
+                System.Data.IDataReader result;
+                try
+                {
+                    DbHelper.ApplyCommandSettingsBoxed(idbCommand, idbConnection, null, commandType, commandText, cmdParameters);
+                    // Closing the returned reader also closes idbConnection.
+                    result = idbCommand.ExecuteReader(System.Data.CommandBehavior.CloseConnection);
+                }
+                catch
+                {
+                    DbHelper.CloseConnection(idbConnection);
+                    throw;
+                }
                 // The parameters are detached after ExecuteReader returns, so the same parameter
                 // objects can be reused on another command.
                 DbHelper.ClearParameters(DbHelper.GetCommandParameters(idbCommand));

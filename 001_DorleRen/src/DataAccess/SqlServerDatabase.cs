@@ -86,8 +86,8 @@ namespace DataAccess
 
         /// <summary>
         /// This mirrors the commit path: roll back if a transaction is held, forget it, then close
-        /// the connection. A throwing Rollback leaves both the field and the connection as they
-        /// were.
+        /// the connection. A throwing Rollback still clears the field but leaves the connection
+        /// as it was.
         /// </summary>
         public override void TransactionRollBack()
         {
@@ -95,8 +95,14 @@ namespace DataAccess
                 lContorls_State = new System.Data.ConnectionState();
             if ((this.transaction != null))
             {
-                RollbackTransaction(this.transaction);
-                this.transaction = null;
+                try
+                {
+                    RollbackTransaction(this.transaction);
+                }
+                finally
+                {
+                    this.transaction = null;
+                }
             }
             lContorls_State = this.connection.State;
             if ((lContorls_State.Equals(System.Data.ConnectionState.Closed) == false))

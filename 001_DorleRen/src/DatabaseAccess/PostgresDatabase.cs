@@ -73,10 +73,17 @@ namespace DatabaseAccess
             // close the connection.
             if (transaction != null)
             {
-                transaction.Commit();
-                // The field is cleared right after the commit. From then on, commands and
-                // parameters take the connection path instead of the finished transaction.
-                transaction = null;
+                try
+                {
+                    transaction.Commit();
+                }
+                finally
+                {
+                    // The field is cleared right after the commit, even one that throws. From then
+                    // on, commands and parameters take the connection path instead of the finished
+                    // transaction.
+                    transaction = null;
+                }
             }
             state = GetConnectionState(connection);
             // The connection is closed only if it is not already Closed, so calling commit twice,
@@ -93,9 +100,16 @@ namespace DatabaseAccess
             // As with commit, rolling back with no transaction open only closes the connection.
             if (transaction != null)
             {
-                RollbackTransaction(transaction);
-                // The field is cleared so that later calls stop using the rolled-back transaction.
-                transaction = null;
+                try
+                {
+                    RollbackTransaction(transaction);
+                }
+                finally
+                {
+                    // The field is cleared, even when the rollback throws, so that later calls stop
+                    // using the rolled-back transaction.
+                    transaction = null;
+                }
             }
             // This reads connection.State directly, where commit goes through GetConnectionState.
             // Both read the same State property.

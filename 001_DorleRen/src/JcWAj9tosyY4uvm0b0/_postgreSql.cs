@@ -63,10 +63,16 @@ namespace JcWAj9tosyY4uvm0b0
         {
             if (_tran is not null)
             {
-                _tran.Commit();
-                // Clearing the field sends later commands back to the connection path instead of a
-                // finished transaction.
-                _tran = null;
+                try
+                {
+                    _tran.Commit();
+                }
+                finally
+                {
+                    // Clearing the field, even when Commit throws, sends later commands back to the
+                    // connection path instead of a finished transaction.
+                    _tran = null;
+                }
             }
             // The connection is closed after every commit or rollback, so each transaction opens
             // it again.
@@ -81,8 +87,14 @@ namespace JcWAj9tosyY4uvm0b0
         {
             if (_tran is not null)
             {
-                _tran.Rollback();
-                _tran = null;
+                try
+                {
+                    _tran.Rollback();
+                }
+                finally
+                {
+                    _tran = null;
+                }
             }
             if (!_conn.State.Equals(ConnectionState.Closed))
                 _conn.Close();

@@ -89,10 +89,16 @@ namespace MySqlProvider
         {
             if (transaction != null)
             {
-                transaction.Commit();
-                // Clearing the field sends later calls back to the connection path and lets a new
-                // transaction begin.
-                transaction = null;
+                try
+                {
+                    transaction.Commit();
+                }
+                finally
+                {
+                    // Clearing the field, even when Commit throws, sends later calls back to the
+                    // connection path and lets a new transaction begin.
+                    transaction = null;
+                }
             }
 
             // Closes the connection even when no transaction was active.
@@ -106,10 +112,16 @@ namespace MySqlProvider
         {
             if (transaction != null)
             {
-                transaction.Rollback();
-                // Cleared for the same reason as after a commit, so the next call does not reuse
-                // the finished transaction.
-                transaction = null;
+                try
+                {
+                    transaction.Rollback();
+                }
+                finally
+                {
+                    // Cleared for the same reason as after a commit, so the next call does not reuse
+                    // the finished transaction.
+                    transaction = null;
+                }
             }
 
             if (!connection.State.Equals(ConnectionState.Closed))

@@ -53,10 +53,16 @@ namespace OdbcDataAccess
 		{
 			if (mTransaction != null)
 			{
-				mTransaction.Commit();
-				// Clearing the field sends later commands back to the plain connection instead of
-				// a finished transaction.
-				mTransaction = null;
+				try
+				{
+					mTransaction.Commit();
+				}
+				finally
+				{
+					// Clearing the field sends later commands back to the plain connection instead of
+					// a finished transaction.
+					mTransaction = null;
+				}
 			}
 			// The connection is closed even when no transaction was pending, so a commit with
 			// nothing to commit still closes it.
@@ -72,10 +78,16 @@ namespace OdbcDataAccess
 		{
 			if (mTransaction != null)
 			{
-				mTransaction.Rollback();
-				// As in commit, clearing the field stops later commands from using a transaction
-				// that has been rolled back.
-				mTransaction = null;
+				try
+				{
+					mTransaction.Rollback();
+				}
+				finally
+				{
+					// As in commit, clearing the field stops later commands from using a transaction
+					// that has been rolled back.
+					mTransaction = null;
+				}
 			}
 			ConnectionState state = mConnection.State;
 			if (!state.Equals(ConnectionState.Closed))

@@ -112,10 +112,16 @@ namespace OdbcDataAccess
             // Commit transaction if it exists.
             if (_transaction != null)
             {
-                _transaction.Commit();
-                // Clearing the field sends later commands back to the connection path and lets the
-                // next TransactionBegin start a new transaction.
-                _transaction = null;
+                try
+                {
+                    _transaction.Commit();
+                }
+                finally
+                {
+                    // Clearing the field sends later commands back to the connection path and lets the
+                    // next TransactionBegin start a new transaction.
+                    _transaction = null;
+                }
             }
 
             // Close the connection if it is not closed.
@@ -135,10 +141,16 @@ namespace OdbcDataAccess
             // Rollback transaction if it exists.
             if (_transaction != null)
             {
-                _transaction.Rollback();
-                // As with commit, the field is cleared so that later calls no longer use the
-                // rolled-back transaction.
-                _transaction = null;
+                try
+                {
+                    _transaction.Rollback();
+                }
+                finally
+                {
+                    // As with commit, the field is cleared so that later calls no longer use the
+                    // rolled-back transaction.
+                    _transaction = null;
+                }
             }
 
             // Close connection if it exists.

@@ -102,13 +102,19 @@ namespace OdbcQueryEngine
             // below, so this also serves as a plain close.
             if (trSource != null)
             {
-                trSource.Commit();
-                // Clearing the field before closing sends later calls back to the
-                // non-transactional connection path.
-                trSource = null;
+                try
+                {
+                    trSource.Commit();
+                }
+                finally
+                {
+                    // Clearing the field before closing sends later calls back to the
+                    // non-transactional connection path.
+                    trSource = null;
+                }
             }
             // Closes the connection even if it was open before the transaction began. If Commit
-            // throws, the field is not cleared and the connection stays open.
+            // throws, the field is still cleared but the connection stays open.
             if (!cnSource.State.Equals(ConnectionState.Closed))
                 cnSource.Close();
         }
@@ -121,12 +127,18 @@ namespace OdbcQueryEngine
             // Mirrors commit: with no open transaction, only the close below happens.
             if (trSource != null)
             {
-                trSource.Rollback();
-                // Cleared so the next TransactionBegin starts a new transaction instead of reusing
-                // the rolled-back one.
-                trSource = null;
+                try
+                {
+                    trSource.Rollback();
+                }
+                finally
+                {
+                    // Cleared so the next TransactionBegin starts a new transaction instead of reusing
+                    // the rolled-back one.
+                    trSource = null;
+                }
             }
-            // If Rollback throws, this close is skipped and the transaction field keeps its value.
+            // If Rollback throws, this close is skipped but the transaction field is still cleared.
             if (!cnSource.State.Equals(ConnectionState.Closed))
                 cnSource.Close();
         }

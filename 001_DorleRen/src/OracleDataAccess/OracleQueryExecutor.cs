@@ -74,11 +74,16 @@ namespace OracleDataAccess
 		{
 			if (transaction != null)
 			{
-				// The field is cleared only after Commit returns. If Commit throws, the
-				// transaction stays set and the connection stays open, so TransactionRollBack can
-				// still be called.
-				CommitTransaction(transaction);
-				transaction = null;
+				// The field is cleared even if Commit throws, so the next TransactionBegin starts a
+				// new transaction. If Commit throws, the connection stays open.
+				try
+				{
+					CommitTransaction(transaction);
+				}
+				finally
+				{
+					transaction = null;
+				}
 			}
 
 			// The connection is closed even when no transaction was open, so each
@@ -92,8 +97,14 @@ namespace OracleDataAccess
 		{
 			if (transaction != null)
 			{
-				transaction.Rollback();
-				transaction = null;
+				try
+				{
+					transaction.Rollback();
+				}
+				finally
+				{
+					transaction = null;
+				}
 			}
 
 			// This mirrors TransactionCommit. After a rollback the connection is closed, and later

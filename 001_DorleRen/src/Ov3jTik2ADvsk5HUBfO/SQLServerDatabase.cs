@@ -83,21 +83,24 @@ namespace Ov3jTik2ADvsk5HUBfO
 
 
         /// <summary>
-        /// The field is cleared inside the null check. The connection is closed whether or not a
-        /// transaction existed.
+        /// The field is cleared even when Rollback throws. The connection is closed whether or not
+        /// a transaction existed.
         /// </summary>
         public override void TransactionRollBack()
         {   
-            if (m_Transaction != null)
+            try
             {
-                m_Transaction.Rollback();
+                if (m_Transaction != null)
+                    m_Transaction.Rollback();
+            }
+            finally
+            {
+                ConnectionState State = m_Connection.State;
+                if (!State.Equals(ConnectionState.Closed))
+                    m_Connection.Close();
 
                 m_Transaction = null;
             }
-
-            ConnectionState State = m_Connection.State;
-            if (!State.Equals(ConnectionState.Closed))
-                m_Connection.Close();
 		}
 
 

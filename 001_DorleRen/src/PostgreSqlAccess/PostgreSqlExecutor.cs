@@ -73,10 +73,16 @@ namespace PostgreSqlAccess
 			// commit unconditionally.
 			if (transaction != null)
 			{
-				transaction.Commit();
-				// Clearing the field sends later commands back to the plain connection rather than
-				// to a finished transaction.
-				transaction = null;
+				try
+				{
+					transaction.Commit();
+				}
+				finally
+				{
+					// Clearing the field sends later commands back to the plain connection rather than
+					// to a finished transaction.
+					transaction = null;
+				}
 			}
 			// The connection is closed after commit even if it was already open before
 			// TransactionBegin, so whatever opened it must not expect it to stay open.
@@ -93,8 +99,14 @@ namespace PostgreSqlAccess
 			// whether or not a transaction existed.
 			if (transaction != null)
 			{
-				transaction.Rollback();
-				transaction = null;
+				try
+				{
+					transaction.Rollback();
+				}
+				finally
+				{
+					transaction = null;
+				}
 			}
 			ConnectionState connectionState = connection.State;
 			if (!connectionState.Equals(ConnectionState.Closed))

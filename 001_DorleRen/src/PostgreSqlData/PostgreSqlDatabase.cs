@@ -112,10 +112,20 @@ namespace PostgreSqlData
         {
             if (transaction != null)
             {
-                transaction.Rollback();
-                // Cleared for the same reason as in commit. A finished transaction must never be
-                // handed to another command.
-                transaction = null;
+                try
+                {
+                    transaction.Rollback();
+                }
+                finally
+                {
+                    // Cleared for the same reason as in commit. A finished transaction must never be
+                    // handed to another command.
+                    transaction = null;
+                    if (connection.State != ConnectionState.Closed)
+                    {
+                        connection.Close();
+                    }
+                }
             }
 
             // Rollback closes the connection like commit does, so both ways of ending a

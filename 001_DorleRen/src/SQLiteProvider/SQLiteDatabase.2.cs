@@ -80,10 +80,16 @@ namespace SQLiteProvider
             // connection below.
             if (transaction != null)
             {
-                transaction.Commit();
-                // Clearing the field sends later calls back to the bare connection, and it lets
-                // the next TransactionBegin start a fresh transaction.
-                transaction = null;
+                try
+                {
+                    transaction.Commit();
+                }
+                finally
+                {
+                    // Clearing the field sends later calls back to the bare connection, and it lets
+                    // the next TransactionBegin start a fresh transaction.
+                    transaction = null;
+                }
             }
 
             ConnectionState state = connection.State;
@@ -102,10 +108,16 @@ namespace SQLiteProvider
             // the connection.
             if (transaction != null)
             {
-                transaction.Rollback();
-                // The field is cleared after the rollback, so a failed rollback that throws leaves
-                // the field still holding the transaction.
-                transaction = null;
+                try
+                {
+                    transaction.Rollback();
+                }
+                finally
+                {
+                    // The field is cleared after the rollback, even a failed one that throws, so the
+                    // next TransactionBegin starts a fresh transaction.
+                    transaction = null;
+                }
             }
 
             // Closing here ends the connection that TransactionBegin opened, even if something

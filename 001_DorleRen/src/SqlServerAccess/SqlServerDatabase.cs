@@ -98,8 +98,14 @@ namespace SqlServerAccess
       // connection and is not an error.
       if (this.transaction != null)
       {
-        RollbackTransaction(this.transaction);
-        this.transaction = null;
+        try
+        {
+          RollbackTransaction(this.transaction);
+        }
+        finally
+        {
+          this.transaction = null;
+        }
       }
       // Closing the connection ends its use for the caller. Later non-transactional calls receive
       // a closed connection and rely on CommandExecutor to handle that state.

@@ -103,21 +103,26 @@ namespace owKeH0XlMYCyU96lpf
 
         public override void TransactionRollBack()
         {
-            if (this.transaction != null)
+            try
             {
-                // Rollback runs before the close; the field is cleared only after Rollback
-                // returns, so if Rollback throws, the transaction stays set and the connection
-                // stays open.
-                RollbackTransaction(transaction);
-                this.transaction = null;
+                if (this.transaction != null)
+                {
+                    // Rollback runs before the close; the field is cleared and the connection
+                    // closed even if Rollback throws.
+                    RollbackTransaction(transaction);
+                }
             }
-
-            // This reads the connection state directly, while TransactionCommit goes through
-            // GetConnectionState; both check the same State property.
-            System.Data.ConnectionState state = this.connection.State;
-            if (!state.Equals(ConnectionState.Closed))
+            finally
             {
-                this.connection.Close();
+                this.transaction = null;
+
+                // This reads the connection state directly, while TransactionCommit goes through
+                // GetConnectionState; both check the same State property.
+                System.Data.ConnectionState state = this.connection.State;
+                if (!state.Equals(ConnectionState.Closed))
+                {
+                    this.connection.Close();
+                }
             }
         }
 

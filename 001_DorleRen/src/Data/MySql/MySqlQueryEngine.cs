@@ -63,10 +63,16 @@ namespace Data.MySql
 		{
 			if (sqlTransaction != null)
 			{
-				sqlTransaction.Commit();
-				// Clearing the field is what switches later calls and CreateParameter back to the
-				// plain-connection helpers.
-				sqlTransaction = null;
+				try
+				{
+					sqlTransaction.Commit();
+				}
+				finally
+				{
+					// Clearing the field, even when Commit throws, is what switches later calls and
+					// CreateParameter back to the plain-connection helpers.
+					sqlTransaction = null;
+				}
 			}
 
 			if (!sqlConnection.State.Equals(ConnectionState.Closed)) sqlConnection.Close();
@@ -80,8 +86,14 @@ namespace Data.MySql
 		{
 			if (sqlTransaction != null)
 			{
-				sqlTransaction.Rollback();
-				sqlTransaction = null;
+				try
+				{
+					sqlTransaction.Rollback();
+				}
+				finally
+				{
+					sqlTransaction = null;
+				}
 			}
 
 			if (!sqlConnection.State.Equals(ConnectionState.Closed)) sqlConnection.Close();

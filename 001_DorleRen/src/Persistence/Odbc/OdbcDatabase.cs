@@ -77,8 +77,14 @@ namespace Persistence.Odbc
             // and the next TransactionBegin starts a fresh transaction.
             if(transaction != null) 
             {
-                transaction.Commit();
-                transaction = null;
+                try
+                {
+                    transaction.Commit();
+                }
+                finally
+                {
+                    transaction = null;
+                }
             }
             // The connection is closed even when no transaction was active, so calling this always
             // ends the session.
@@ -93,8 +99,14 @@ namespace Persistence.Odbc
             // open a new transaction.
             if(transaction != null)
             {
-                transaction.Rollback();
-                transaction = null;
+                try
+                {
+                    transaction.Rollback();
+                }
+                finally
+                {
+                    transaction = null;
+                }
             }
             if(!connection.State.Equals(ConnectionState.Closed)) 
                 connection.Close();

@@ -69,12 +69,17 @@ namespace App.Data.Odbc
         /// </summary>
         public override void TransactionCommit()
         {
-            if (this.DbTransaction != null)
-                this.DbTransaction.Commit();
-
-            // The field is cleared even if Commit throws, but only when the exception is caught
-            // above this call. Otherwise this line is not reached and the transaction stays set.
-            this.DbTransaction = null;
+            try
+            {
+                if (this.DbTransaction != null)
+                    this.DbTransaction.Commit();
+            }
+            finally
+            {
+                // The field is cleared even if Commit throws, so the next TransactionBegin starts
+                // a new transaction instead of reusing the dead one.
+                this.DbTransaction = null;
+            }
 
             if (this.DbConnection.State.Equals(ConnectionState.Closed))
                 return;
@@ -88,10 +93,15 @@ namespace App.Data.Odbc
         /// </summary>
         public override void TransactionRollBack()
         {
-            if (this.DbTransaction != null)
-                this.DbTransaction.Rollback();
-
-            this.DbTransaction = null;
+            try
+            {
+                if (this.DbTransaction != null)
+                    this.DbTransaction.Rollback();
+            }
+            finally
+            {
+                this.DbTransaction = null;
+            }
 
             if (!this.DbConnection.State.Equals(ConnectionState.Closed))
                 this.DbConnection.Close();

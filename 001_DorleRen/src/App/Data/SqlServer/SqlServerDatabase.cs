@@ -93,11 +93,14 @@ namespace App.Data.SqlServer {
             // With no pending transaction, the commit step is skipped and only the connection is
             // closed, so calling this without TransactionBegin does not throw here.
             if(_transaction!=null) {
-                _transaction.Commit();
-                // Clearing the field after the commit sends every later call back to the
-                // plain-connection branch. Without this, later calls would use a transaction that
-                // has already completed.
-                _transaction=null;
+                try {
+                    _transaction.Commit();
+                } finally {
+                    // Clearing the field after the commit, even a failed one, sends every later
+                    // call back to the plain-connection branch. Without this, later calls would
+                    // use a transaction that has already completed.
+                    _transaction=null;
+                }
             }
 
             // The connection is closed after every commit, whether or not a transaction was
@@ -114,10 +117,13 @@ namespace App.Data.SqlServer {
             // This mirrors TransactionCommit. With no pending transaction, only the connection is
             // closed.
             if(_transaction!=null) {
-                _transaction.Rollback();
-                // Clearing the field after the rollback makes later commands run outside any
-                // transaction.
-                _transaction=null;
+                try {
+                    _transaction.Rollback();
+                } finally {
+                    // Clearing the field after the rollback, even a failed one, makes later
+                    // commands run outside any transaction.
+                    _transaction=null;
+                }
             }
 
             // The connection is closed after every rollback, so a new transaction needs a fresh
