@@ -49,10 +49,12 @@ namespace DorleRen.Tests
 			string map = Map("<root><Cluster Id='main'>"
 				+ "<Database Id='A' Enable='true' Weight='3' DatabaseType='MySql' ConnectionString='" + maria + "'/>"
 				+ "<Database Id='B' Enable='true' Weight='1' DatabaseType='mysql' ConnectionString='" + maria + ";Default Command Timeout=31'/>"
+				+ "<Database Id='C' Enable='false' Weight='5' DatabaseType='MySql' ConnectionString='" + maria + ";Default Command Timeout=32'/>"
 				+ "</Cluster></root>");
 			string result = TestDomain.Run(() =>
 			{
-				string order = string.Concat(Enumerable.Range(0, 8).Select(i => new MainData().DataAccess.ConnectionString.EndsWith("31") ? "B" : "A"));
+				// C is disabled: it never takes a turn and its weight counts for nothing.
+				string order = string.Concat(Enumerable.Range(0, 8).Select(i => new MainData().DataAccess.ConnectionString).Select(c => c.EndsWith("31") ? "B" : c.EndsWith("32") ? "C" : "A"));
 				var data = new MainData();
 				data.DataAccess.SqlExecuteNonQuery("CREATE OR REPLACE TABLE dl_rows (id INT)");
 				data.DataAccess.SqlExecuteNonQuery("INSERT INTO dl_rows VALUES (@id)", data.DataAccess.CreateParameterInput("@id", System.Data.DbType.Int32, 5));

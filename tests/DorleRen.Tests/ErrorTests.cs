@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
@@ -42,13 +43,18 @@ namespace DorleRen.Tests
 		public void PrintErrorAppendsTheSevenFieldEntryToTheLogFile()
 		{
 			string log = TestDomain.NewFile(".log");
-			TestDomain.Run(() =>
+			string other = TestDomain.Run(() =>
 			{
+				var writer = new StringWriter();
+				Trace.Listeners.Add(new TextWriterTraceListener(writer));
 				new Error().PrintError("55567", Caught(() => Fail("plain")));
 				// A wrapper whose text starts with the prefix (hidden string 15570) is logged by its inner exception.
 				new Error().PrintError("55568", Caught(() => Wrap("inner")));
-				return "";
+				// A listener registered elsewhere stays open.
+				Trace.WriteLine("after");
+				return writer.ToString();
 			}, "RS0", log);
+			Assert.EndsWith("after" + Environment.NewLine, other);
 			string text = File.ReadAllText(log);
 			Assert.Matches(new Regex("^" + Entry("55567", "Fail", "plain", "System.InvalidOperationException: plain")), text);
 			Assert.Matches(Entry("55568", "Wrap", "inner", "System.InvalidOperationException: inner"), text);

@@ -45,6 +45,9 @@ namespace DorleRen.Tests
 			db.TransactionBegin();
 			db.SqlExecuteNonQuery(insert, db.CreateParameterInput(p("Id"), DbType.Int32, 3), db.CreateParameterInput(p("Word"), DbType.String, 20, "three"));
 			Assert.Equal(3, Convert.ToInt32(db.SqlExecuteScalar("SELECT COUNT(*) FROM " + table)));
+			// A reader in the transaction sees its uncommitted row.
+			using (IDataReader reader = db.SqlExecuteReader("SELECT word FROM " + table + " WHERE id = 3"))
+				Assert.True(reader.Read());
 			db.TransactionRollBack();
 			Assert.Equal(2, Convert.ToInt32(db.SqlExecuteScalar("SELECT COUNT(*) FROM " + table)));
 		}
@@ -66,6 +69,20 @@ namespace DorleRen.Tests
 
 		[Fact]
 		public void DaMengRunsThroughItsStandIn() => RoundTrip(Db(DatabaseType.DaMeng, "Data Source=" + TestDomain.NewFile(".db")), "CREATE TABLE qe_rows (id INT, word VARCHAR(20))", "qe_rows", n => "@" + n);
+
+		[Fact]
+		public void AFailedCommitLeavesNoTransactionBehind()
+		{
+			IDataAccess db = Db(DatabaseType.PostgreSql, Env("DORLEREN_PGSQL"));
+			db.SqlExecuteNonQuery("DROP TABLE IF EXISTS qe_unique; CREATE TABLE qe_unique (id INT UNIQUE DEFERRABLE INITIALLY DEFERRED)");
+			db.TransactionBegin();
+			db.SqlExecuteNonQuery("INSERT INTO qe_unique VALUES (1), (1)");
+			Assert.ThrowsAny<Exception>(() => db.TransactionCommit());
+			db.TransactionBegin();
+			db.SqlExecuteNonQuery("INSERT INTO qe_unique VALUES (2)");
+			db.TransactionCommit();
+			Assert.Equal(2, db.SqlExecuteScalar("SELECT id FROM qe_unique"));
+		}
 
 		[Fact]
 		public void TheDefaultConnectionComesFromSettingsAndAnUnknownTypeIsRefused()

@@ -103,6 +103,13 @@ namespace DorleRen.Tests
 		}
 
 		[Fact]
+		public async Task APageOnTheBaseRaisesItsInitEvent()
+		{
+			var (_, body) = await Send("init.aspx");
+			Assert.StartsWith("Init raised", body);
+		}
+
+		[Fact]
 		public async Task ExamplePageGreetsThroughLogicAndData()
 		{
 			foreach (string name in new[] { "Ann", "O'Brien & Co", " " })

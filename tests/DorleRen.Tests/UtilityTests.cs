@@ -178,6 +178,8 @@ namespace DorleRen.Tests
 			File.WriteAllText(map, "<configuration><serviceMemberApp><applicationGroups><group id='IEcho'>"
 				+ "<application id='a' enable='true' weight='2' bindType='basicHttpBinding' address='" + address + "a'/>"
 				+ "<application id='b' enable='true' weight='1' bindType='BasicHttpBinding' address='" + address + "b'/>"
+				// Disabled, and nothing answers there: it never takes a turn.
+				+ "<application id='c' enable='false' weight='5' bindType='BasicHttpBinding' address='" + address + "c'/>"
 				+ "</group></applicationGroups></serviceMemberApp></configuration>");
 			var host = new ServiceHost(typeof(Echo), new Uri(address));
 			host.AddServiceEndpoint(typeof(IEcho), new BasicHttpBinding(), "a");
