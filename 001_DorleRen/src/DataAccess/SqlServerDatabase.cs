@@ -59,16 +59,22 @@ namespace DataAccess
         }
 
         /// <summary>
-        /// The field is cleared after a successful commit, so later commands run on the plain
-        /// connection again. If Commit throws, the field keeps the failed transaction and the
-        /// connection stays open.
+        /// The field is cleared after a commit attempt, so later commands run on the plain
+        /// connection again. If Commit throws, the field is still cleared but the connection
+        /// stays open.
         /// </summary>
         public override void TransactionCommit()
         {
             if ((this.transaction != null))
             {
-                CommitTransaction(this.transaction);
-                this.transaction = null;
+                try
+                {
+                    CommitTransaction(this.transaction);
+                }
+                finally
+                {
+                    this.transaction = null;
+                }
             }
             // The connection is closed even when no transaction existed, so any call here ends the
             // connection's open state.
@@ -80,8 +86,8 @@ namespace DataAccess
 
         /// <summary>
         /// This mirrors the commit path: roll back if a transaction is held, forget it, then close
-        /// the connection. A throwing Rollback leaves both the field and the connection as they
-        /// were.
+        /// the connection. A throwing Rollback still clears the field but leaves the connection
+        /// as it was.
         /// </summary>
         public override void TransactionRollBack()
         {
@@ -89,8 +95,14 @@ namespace DataAccess
                 lContorls_State = new System.Data.ConnectionState();
             if ((this.transaction != null))
             {
-                RollbackTransaction(this.transaction);
-                this.transaction = null;
+                try
+                {
+                    RollbackTransaction(this.transaction);
+                }
+                finally
+                {
+                    this.transaction = null;
+                }
             }
             lContorls_State = this.connection.State;
             if ((lContorls_State.Equals(System.Data.ConnectionState.Closed) == false))

@@ -82,11 +82,21 @@ namespace PostgreSqlData
         {
             if (transaction != null)
             {
-                transaction.Commit();
-                // Clearing the field sends every later call on this instance back to the plain
-                // connection path. The next begin then starts a new transaction instead of reusing
-                // a finished one.
-                transaction = null;
+                try
+                {
+                    transaction.Commit();
+                }
+                finally
+                {
+                    // Clearing the field sends every later call on this instance back to the plain
+                    // connection path. The next begin then starts a new transaction instead of reusing
+                    // a finished one.
+                    transaction = null;
+                    if (connection.State != ConnectionState.Closed)
+                    {
+                        connection.Close();
+                    }
+                }
             }
 
             // The connection is closed even when no transaction was open. Commit therefore also
@@ -102,10 +112,20 @@ namespace PostgreSqlData
         {
             if (transaction != null)
             {
-                transaction.Rollback();
-                // Cleared for the same reason as in commit. A finished transaction must never be
-                // handed to another command.
-                transaction = null;
+                try
+                {
+                    transaction.Rollback();
+                }
+                finally
+                {
+                    // Cleared for the same reason as in commit. A finished transaction must never be
+                    // handed to another command.
+                    transaction = null;
+                    if (connection.State != ConnectionState.Closed)
+                    {
+                        connection.Close();
+                    }
+                }
             }
 
             // Rollback closes the connection like commit does, so both ways of ending a
