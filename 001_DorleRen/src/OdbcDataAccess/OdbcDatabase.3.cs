@@ -5,7 +5,7 @@ using System.Data.Odbc;
 using System.Data.OracleClient;
 using System.Linq;
 using DorleRen.Framework.QueryEngine;
-using sRS6T5uqRrjMMti15a;
+using DbHelpers;
 
 namespace OdbcDataAccess
 {

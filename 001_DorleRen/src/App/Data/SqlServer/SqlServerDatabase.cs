@@ -13,7 +13,7 @@ namespace App.Data.SqlServer {
     /// <summary>
     /// Default Microsoft SQL Server Client
     /// </summary>
-    internal sealed class SqlServerDatabase : pF8HM25aQefNESd5X2.BaseClient {
+    internal sealed class SqlServerDatabase : DataAccessClient.BaseClient {
 
         private string _connectionString;
 

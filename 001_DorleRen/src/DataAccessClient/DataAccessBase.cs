@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 using System.Runtime.CompilerServices;
 using DorleRen.Framework.QueryEngine;
 
-namespace pF8HM25aQefNESd5X2
+namespace DataAccessClient
 {
     internal abstract partial class DataAccessBase : IDataAccess
     {

@@ -10,7 +10,7 @@ using MySqlSupport;
 using Npgsql;
 using Resources2;
 
-namespace JcWAj9tosyY4uvm0b0
+namespace PostgreSqlEngine
 {
     #region postgreSql
     internal sealed class _postGreSql : DatabaseAccessBase

@@ -10,7 +10,7 @@ using System.Data.OracleClient;
 using System.Data.SqlClient;
 using Framework = DorleRen.Framework;
 
-namespace sRS6T5uqRrjMMti15a
+namespace DbHelpers
 {
     /// <summary>
     /// This is a static helper over ADO.NET interfaces for SQL Server, Oracle, OLE DB and ODBC.

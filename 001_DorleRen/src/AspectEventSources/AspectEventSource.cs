@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using System.Xml;
-namespace Hi3tjq02rG6Ty03igf {
+namespace AspectEventSources {
     /// <summary>
     /// Holds two handler lists and updates them without locks, so subscribers can be added and
     /// removed from any thread.

@@ -1,4 +1,4 @@
-namespace mc9KcMtvojRiK32RDR
+namespace DatabaseGroupSelection
 {
     using System.Collections.Generic;
     using System.Threading;

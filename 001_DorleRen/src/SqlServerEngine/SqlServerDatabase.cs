@@ -6,7 +6,7 @@ using System.Data.Common;
 using System.Data.SqlClient;
 using DorleRen.Framework.QueryEngine;
 
-namespace owKeH0XlMYCyU96lpf
+namespace SqlServerEngine
 {
     /// <summary>
     /// SQL Server back end that holds one connection and at most one open transaction; every

@@ -6,7 +6,7 @@ using System.Data.SqlClient;
 using DorleRen.Framework.QueryEngine;
 
 
-namespace Ov3jTik2ADvsk5HUBfO
+namespace SqlServerProvider
 {
     internal sealed class SQLServerDatabase : DatabaseAccessBase
     {

@@ -137,7 +137,7 @@ namespace ErrorRedirect {
         }
     }
 }
-namespace hatKbJy01fsNsmgNM36 {
+namespace ErrorTraceProviders {
     using System.Diagnostics;
     using System.Reflection;
     using System.IO;

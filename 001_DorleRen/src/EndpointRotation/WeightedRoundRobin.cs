@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
-namespace UWgToyy8whIdKOBAXd0
+namespace EndpointRotation
 {
     internal sealed partial class WeightedRoundRobin
     {
