@@ -27,7 +27,7 @@ internal static class ErrorCodes
 		ServiceManage_MachineGroupManage_getService_v2_Error_01 = 55610
 	}
 
-	internal enum fBgosbac1POin011gcB
+	internal enum ImageErrorCode
 	{
 		ImageCropFailed = 55558
 	}

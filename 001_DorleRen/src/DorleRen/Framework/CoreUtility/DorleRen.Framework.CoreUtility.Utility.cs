@@ -31,7 +31,7 @@ namespace DorleRen.Framework.CoreUtility
 				}
 				catch (Exception Error)
 				{
-					new Error().PrintError(Convert.ToInt32(ErrorCodes.fBgosbac1POin011gcB.ImageCropFailed).ToString() , Error);
+					new Error().PrintError(Convert.ToInt32(ErrorCodes.ImageErrorCode.ImageCropFailed).ToString() , Error);
 				}
 			});
 		}

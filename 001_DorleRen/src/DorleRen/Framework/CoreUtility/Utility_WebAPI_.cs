@@ -561,7 +561,7 @@ namespace DorleRen.Framework.CoreUtility
 				{
 					// Every failure is logged here and not rethrown, including a missing or
 					// unreadable source file.
-					new DorleRen.Framework.ErrorManage.Error().PrintError(ToInt32(ErrorCodes.fBgosbac1POin011gcB.ImageCropFailed).ToString(), ex);
+					new DorleRen.Framework.ErrorManage.Error().PrintError(ToInt32(ErrorCodes.ImageErrorCode.ImageCropFailed).ToString(), ex);
 				}
 
 			}
