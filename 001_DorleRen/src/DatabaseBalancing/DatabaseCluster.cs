@@ -122,7 +122,7 @@ namespace DatabaseBalancing
             catch (Exception ex)
             {
                 DorleRen.Framework.ErrorManage.Error error = new DorleRen.Framework.ErrorManage.Error();
-                error.PrintError(55600.ToString(), ex);
+                error.PrintError(Convert.ToInt32(ErrorCodes.ErrorCode.DatabaseConfigError).ToString(), ex);
                 throw new Exception(ex.Message, ex);
             }
 

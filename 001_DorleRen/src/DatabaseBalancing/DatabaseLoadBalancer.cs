@@ -95,7 +95,7 @@ namespace DatabaseBalancing
             }
             catch (Exception exception)
             {
-                new Error().PrintError(Convert.ToInt32((aup4P1f9QGSQXgJRVU)55600).ToString(), exception);
+                new Error().PrintError(Convert.ToInt32(ErrorCodes.ErrorCode.DatabaseConfigError).ToString(), exception);
 
                 // Keeps the original message and chains the original exception as the inner one.
                 throw new Exception(exception.Message, exception);

@@ -97,7 +97,7 @@ namespace DatabaseBalancing {
                 }
             }
             catch (Exception exception) {
-                new Error().PrintError(55600.ToString(), exception);
+                new Error().PrintError(Convert.ToInt32(ErrorCodes.ErrorCode.DatabaseConfigError).ToString(), exception);
                 // The original exception is kept as the inner exception, so the stack of the real
                 // failure survives the rethrow.
                 throw new Exception(exception.Message, exception);

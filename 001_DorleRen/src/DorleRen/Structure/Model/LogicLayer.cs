@@ -815,7 +815,7 @@ namespace DorleRen.Structure.Model
             }
             catch (Exception ex)
             {
-                new Error().PrintError("55567", ex);
+                new Error().PrintError(Convert.ToInt32(ErrorCodes.TracingDemoID.DemoG).ToString(), ex);
 
                 throw new Exception(ex.Message, ex);
             }
