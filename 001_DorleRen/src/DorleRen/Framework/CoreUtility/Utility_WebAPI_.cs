@@ -27,13 +27,13 @@ namespace DorleRen.Framework.CoreUtility
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object GetResponseStream3(object response)
+		internal static object GetResponseStream(object response)
 		{
 			return ((System.Net.WebResponse)response).GetResponseStream();
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ReadToEnd2(object reader)
+		internal static object ReadToEnd(object reader)
 		{
 			return ((System.IO.TextReader)reader).ReadToEnd();
 		}
@@ -47,7 +47,7 @@ namespace DorleRen.Framework.CoreUtility
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object GetSiteName2(object host)
+		internal static object GetSiteName(object host)
 		{
 			return ((System.Web.Hosting.IApplicationHost)host).GetSiteName();
 		}
@@ -59,7 +59,7 @@ namespace DorleRen.Framework.CoreUtility
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object GetPhysicalAddress3(object networkInterface)
+		internal static object GetPhysicalAddress(object networkInterface)
 		{
 			return ((System.Net.NetworkInformation.NetworkInterface)networkInterface).GetPhysicalAddress();
 		}
