@@ -35,20 +35,14 @@ namespace ServiceRouting
 
         public ServiceEndpoint SelectService()
         {
-            object obj;
+            ServiceEndpoint result;
+            // The rotation maps are shared by every group and a new group's selector adds to them,
+            // so each selection runs under the same lock as the constructor.
             lock (WeightedRoundRobinSelector.mapLock)
             {
-                obj = WeightedRoundRobinSelector.lockObjects[this.serviceGroup.Id];
-            }
-            ServiceEndpoint result;
-            lock (obj)
-            {
-                lock (WeightedRoundRobinSelector.mapLock)
-                {
-                    // A null result means the maximum weight is zero, so the first enabled endpoint is
-                    // used instead.
-                    result = this.GetNextService() ?? this.serviceGroup.EnableServiceList[0];
-                }
+                // A null result means the maximum weight is zero, so the first enabled endpoint is
+                // used instead.
+                result = this.GetNextService() ?? this.serviceGroup.EnableServiceList[0];
             }
             return result;
         }
