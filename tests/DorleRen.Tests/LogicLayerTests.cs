@@ -22,6 +22,7 @@ namespace DorleRen.Tests
 		public string Pick<T>(string a) { return typeof(T).Name; }
 		public string Two<T>(T a) { return "a"; }
 		public string Two<T>(int a) { return "b"; }
+		public string Show(object value) { return value == null ? "null" : value.GetType().Name; }
 	}
 
 	/// <summary>Configured as the aspect of every call; cancels calls of a method named Hello with the argument "stop".</summary>
@@ -92,11 +93,12 @@ namespace DorleRen.Tests
 		[Fact]
 		public void InvokeMethodFindsTheOverloadOrGivesTheCodesMessages()
 		{
-			Assert.Equal("plain|String|greeter|Method does not exist.|Multiple methods found. Pass type arguments for generic types.", WithMap("<root/>", () =>
+			Assert.Equal("plain|String|greeter|Int32|null|Method does not exist.|Multiple methods found. Pass type arguments for generic types.", WithMap("<root/>", () =>
 			{
 				Func<Func<object>, string> message = call => { try { return "no error " + call(); } catch (Exception e) { return e.Message; } };
 				var greeter = new Greeter();
 				return greeter.InvokeMethod("Pick", "a") + "|" + greeter.InvokeMethod<string>("Pick", "a") + "|" + greeter.GetProperty("Name")
+					+ "|" + greeter.InvokeMethod("Show", 5) + "|" + greeter.InvokeMethod("Show", new object[] { null })
 					+ "|" + message(() => greeter.InvokeMethod("Hello")) + "|" + message(() => greeter.InvokeMethod<int>("Two", 5));
 			}));
 			Assert.Equal("Aspect-oriented Programming No.Such.Aspect could not be found. Please include No.Such.Aspect in your project.|",

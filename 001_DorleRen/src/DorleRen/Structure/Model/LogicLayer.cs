@@ -235,10 +235,10 @@ namespace DorleRen.Structure.Model
 
                     for (int index = 0; index < parameterInfos.Length; index++)
                     {
-                        // Matching uses exact runtime types. A subclass or a boxed value of a
-                        // different type does not match, and a null argument throws here because
-                        // GetType needs an instance.
-                        if (parameterInfos[index].ParameterType != Parameters[index].GetType())
+                        // A null argument fits a parameter that can hold null; any other argument fits a
+                        // parameter of its own type, a base type or an interface it implements.
+                        if (Parameters[index] == null ? parameterInfos[index].ParameterType.IsValueType && Nullable.GetUnderlyingType(parameterInfos[index].ParameterType) == null
+                            : !parameterInfos[index].ParameterType.IsInstanceOfType(Parameters[index]))
                         {
                             methodInfoList.Remove(methodInfo);
                             break;
@@ -318,7 +318,8 @@ namespace DorleRen.Structure.Model
 
                     for (int index = 0; index < parameterInfos.Length; index++)
                     {
-                        if (parameterInfos[index].ParameterType != Parameters[index].GetType())
+                        if (Parameters[index] == null ? parameterInfos[index].ParameterType.IsValueType && Nullable.GetUnderlyingType(parameterInfos[index].ParameterType) == null
+                            : !parameterInfos[index].ParameterType.IsInstanceOfType(Parameters[index]))
                         {
                             methodInfoList.Remove(methodInfo);
                             break;
@@ -398,7 +399,8 @@ namespace DorleRen.Structure.Model
 
                     for (int index = 0; index < parameterInfos.Length; index++)
                     {
-                        if (parameterInfos[index].ParameterType != Parameters[index].GetType())
+                        if (Parameters[index] == null ? parameterInfos[index].ParameterType.IsValueType && Nullable.GetUnderlyingType(parameterInfos[index].ParameterType) == null
+                            : !parameterInfos[index].ParameterType.IsInstanceOfType(Parameters[index]))
                         {
                             methodInfoList.Remove(methodInfo);
                             break;
@@ -483,7 +485,8 @@ namespace DorleRen.Structure.Model
 
                     for (int index = 0; index < parameterInfos.Length; index++)
                     {
-                        if (parameterInfos[index].ParameterType != Parameters[index].GetType())
+                        if (Parameters[index] == null ? parameterInfos[index].ParameterType.IsValueType && Nullable.GetUnderlyingType(parameterInfos[index].ParameterType) == null
+                            : !parameterInfos[index].ParameterType.IsInstanceOfType(Parameters[index]))
                         {
                             methodInfoList.Remove(methodInfo);
                             break;
