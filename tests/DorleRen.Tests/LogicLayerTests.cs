@@ -121,7 +121,7 @@ namespace DorleRen.Tests
 				HttpListenerContext context = listener.GetContext();
 				var request = context.Request;
 				string time = request.Headers["TimeSerial"];
-				string sign = BitConverter.ToString(MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(time + "calc.Sum" + "calvevio"))).Replace("-", "");
+				string sign = BitConverter.ToString(MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(time + "calc.Sum" + "test-key"))).Replace("-", "");
 				string seen = request.HttpMethod + " " + request.Url.AbsolutePath + " " + request.ContentType + " " + request.Headers["HttpHeadDataName"]
 					+ " " + (request.Headers["HttpHeadDataValue"] == sign) + " " + time.Length + " " + new StreamReader(request.InputStream).ReadToEnd();
 				byte[] reply = Encoding.UTF8.GetBytes("{\"sum\":5}");
@@ -131,7 +131,9 @@ namespace DorleRen.Tests
 			});
 			try
 			{
-				Assert.Equal(5, new SumApi(prefix).Sum(2, 3)["sum"]);
+				// The signing key is the setting TestLayerKey; the URL goes to the domain as a setting too.
+				Assert.Equal("5", TestDomain.Run(() => new SumApi(System.Configuration.ConfigurationManager.AppSettings["url"]).Sum(2, 3)["sum"].ToString(),
+					"TestLayerKey", "test-key", "url", prefix));
 				Assert.Equal("POST /api/Sum application/json calc.Sum True 17 {\"a\":2,\"b\":3}", await served);
 			}
 			finally

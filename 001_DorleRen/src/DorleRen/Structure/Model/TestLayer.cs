@@ -17,9 +17,10 @@ namespace DorleRen.Structure.Model
 		protected string ServiceName { get; set; }
 
 		// -------------------------------------------------------------
+		/// <summary> 簽名密鑰：設定 TestLayerKey </summary>
 		protected virtual string GetKey()
 		{
-			return "calvevio";
+			return System.Configuration.ConfigurationManager.AppSettings["TestLayerKey"];
 		}
 
 		// -------------------------------------------------------------
