@@ -38,10 +38,10 @@ namespace DorleRen.Framework.CoreUtility
                     Image sourceimage = Image.FromFile(SourceFile);
                     image = Image.FromFile(WatermarkFile);
 
-                    // Returns early without writing TargetFile when the watermark does not fit
-                    // with 10 pixels to spare. Example: on a 100x100 source, an image up to 90x90
-                    // is still drawn.
-                    if (sourceimage.Width - 10 < image.Width || sourceimage.Height - 10 < image.Height) return;
+                    // Returns early, with both images released, without writing TargetFile when the
+                    // watermark does not fit with 10 pixels to spare. Example: on a 100x100 source,
+                    // an image up to 90x90 is still drawn.
+                    if (sourceimage.Width - 10 < image.Width || sourceimage.Height - 10 < image.Height) { image.Dispose(); sourceimage.Dispose(); return; }
 
                     Graphics g = Graphics.FromImage(sourceimage);
                     // Draws at the watermark's own pixel size, with no scaling. A position near
