@@ -40,8 +40,8 @@ namespace Cloning
         }
 
         /// <summary>
-        /// Recursive field-by-field copy. Strings and value types are returned as they are. Other
-        /// types need a public parameterless constructor.
+        /// Recursive field-by-field copy. Null, strings and value types are returned as they are,
+        /// one-dimensional arrays element by element. Other types need a public parameterless constructor.
         /// </summary>
         public static T CopyFields<T>(T original)
         {
@@ -50,7 +50,7 @@ namespace Cloning
 
         private static T CopyFields<T>(T original, ConditionalWeakTable<object, object> copies)
         {
-            if (original is string || original.GetType().IsValueType)
+            if (original == null || original is string || original.GetType().IsValueType)
             {
                 return original;
             }
@@ -61,6 +61,18 @@ namespace Cloning
                 return (T)existing;
             }
 
+            var array = original as Array;
+            if (array != null)
+            {
+                var arrayCopy = (Array)array.Clone();
+                copies.Add(original, arrayCopy);
+                for (int index = 0; index < array.Length; index++)
+                {
+                    arrayCopy.SetValue(CopyFields(array.GetValue(index), copies), index);
+                }
+                return (T)(object)arrayCopy;
+            }
+
             var copy = Activator.CreateInstance(original.GetType());
             copies.Add(original, copy);
             var type = original.GetType();
@@ -69,8 +81,7 @@ namespace Cloning
             {
                 try
                 {
-                    // Any failure is swallowed and that field keeps its constructor value. A null
-                    // field throws on GetType inside the recursion, so it lands here too.
+                    // Any failure is swallowed and that field keeps its constructor value.
                     field.SetValue(copy, CopyFields(field.GetValue(original), copies));
                 }
                 catch
