@@ -412,11 +412,9 @@ namespace DataAccess
                 // The command runs on a clone of the caller's connection, not on the caller's
                 // connection itself. The returned reader depends on that clone staying open, so
                 // the caller owns the reader and must close it to release the clone.
+                // The clone keeps the source's connection string as it was given: read back from an
+                // opened connection it has lost its password.
                 IDbConnection dbConnection = ConnectionCloner.Clone<IDbConnection>(connection);
-
-                // The clone gets the source's connection string set explicitly, so it opens
-                // against the same data source whatever state the clone carried over.
-                dbConnection.ConnectionString = connection.ConnectionString;
 
                 IDbCommand dbCommand = dbConnection.CreateCommand();
 

@@ -176,9 +176,9 @@ namespace DataAccess
             try
             {
                 // The reader runs on a second connection built from conn, so closing conn in the
-                // finally block leaves the returned reader usable.
+                // finally block leaves the returned reader usable. The copy keeps conn's connection
+                // string as it was given: read back from an opened connection it has lost its password.
                 IDbConnection c = m2G6puYFs0ToVwXr9u.yZ1VPyCK18af6tnZjN.TfKHW6wQ2<IDbConnection>(conn);
-                c.ConnectionString = conn.ConnectionString;
 
                 IDbCommand command = c.CreateCommand();
                 IDataReader dr;

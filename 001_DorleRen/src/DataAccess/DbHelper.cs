@@ -333,16 +333,16 @@ namespace DataAccess
         }
 
         /// <summary>
-        /// The command runs on the connection returned by TypeCaster.CF0Rnkux7, and the caller's
-        /// connection string is copied onto that connection first. The finally block below checks
-        /// the state of the caller's connection, not the one the command used.
+        /// The command runs on the connection returned by TypeCaster.CF0Rnkux7, which keeps the
+        /// caller's connection string as it was given (read back from an opened connection it has
+        /// lost its password). The finally block below checks the state of the caller's
+        /// connection, not the one the command used.
         /// </summary>
         public static IDataReader ExecuteReaderWithParams(System.Data.IDbConnection connection, System.Data.CommandType commandType, string commandText, params System.Data.IDataParameter[] cmdParameters)
         {
             try
             {
                 System.Data.IDbConnection idbConnection = TypeCaster.CF0Rnkux7<System.Data.IDbConnection>(connection);
-                idbConnection.ConnectionString = (string)DbHelper.GetConnectionString(connection);
                 System.Data.IDbCommand idbCommand = idbConnection.CreateCommand();
                 System.Data.IDataReader result;
                 try

@@ -343,11 +343,9 @@ namespace DbHelpers
                 //we create a new conn here and throw the old one then do close.
                 //so it wont effect outside if we close in DBHelper.
                 //////////////////////////////////////////////////////////////////////////////////////////////////////////
+                // closeCn keeps the caller's connection string as it was given: read back from an
+                // opened connection it has lost its password.
                 closeCn = ConnectionAccessor.hGaPefTrZ<IDbConnection>(conn);
-                
-                // The connection string is copied from the caller's connection so that closeCn
-                // reaches the same database with the same settings.
-                closeCn.ConnectionString = conn.ConnectionString;
                 IDbCommand cmd = closeCn.CreateCommand();
                 // PrepareCommand opens closeCn when it is not already open, so the reader runs on
                 // closeCn and not on the caller's connection.
